@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Counts destroyed owls toward m_Required.
+/// </summary>
+public class TaskOwlsDestroyed : Task {
+  public int m_Required;
+  private int m_Count;
+
+  protected override void Start() {
+    base.Start();
+    m_Count = Mathf.RoundToInt(m_Progress * m_Required * 0.01f);
+  }
+
+  private void OnEnable()
+  {
+    Messenger.AddListener(gameObject, "DestroyedOwl", OnDestroyedOwl);
+  }
+
+  private void OnDisable()
+  {
+    Messenger.RemoveListener(gameObject, "DestroyedOwl", OnDestroyedOwl);
+  }
+  
+  private void OnDestroyedOwl()
+  {
+    if (!IsActive())
+      return;
+      
+    if (m_Count >= m_Required)
+      return;
+      
+    GoalCountUpdate();
+    m_Count++;
+    // Zero required means done on the first owl.
+    m_Progress = m_Required > 0 ? (float)m_Count * 100f / (float)m_Required : 100f;
+    Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref m_Task, ref m_Progress);
+  }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Counts magnet uses; by default one completes it.
+/// </summary>
+public class TaskUseMagnet : Task {
+  private int m_Count;
+  public int m_Required = 1;
+
+  protected override void Start() {
+    base.Start();
+    m_Count = Mathf.RoundToInt(m_Progress * m_Required * 0.01f);
+  }
+
+  private void OnEnable()
+  {
+    Messenger.AddListener(gameObject, "ActivateMagnet", OnActivateMagnet);
+  }
+
+  private void OnDisable()
+  {
+    Messenger.RemoveListener(gameObject, "ActivateMagnet", OnActivateMagnet);
+  }
+  
+  private void OnActivateMagnet()
+  {
+    if (!IsActive())
+      return;
+      
+    if (m_Count >= m_Required)
+      return;
+      
+    GoalCountUpdate();
+    m_Count++;
+    // Zero required means done on first use.
+    m_Progress = m_Required > 0 ? (float)m_Count * 100f / (float)m_Required : 100f;
+    Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref m_Task, ref m_Progress);
+  }
+}

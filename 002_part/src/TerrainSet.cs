@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds a group of terrain chunks.
+/// </summary>
+public class TerrainSet : MonoBehaviour {
+	
+	public TerrainChunk[] chunks;
+
+}
