@@ -8,6 +8,8 @@ public delegate void Callback();
 public delegate void Callback< Type1 >( ref Type1 Argument1 );
 public delegate void Callback< Type1, Type2 >( ref Type1 Argument1, ref Type2 Argument2 );
 public delegate void Callback< Type1, Type2, Type3 >( ref Type1 Argument1, ref Type2 Argument2, ref Type3 Argument3 );
+public delegate void Callback< Type1, Type2, Type3, Type4 >( ref Type1 Argument1, ref Type2 Argument2, ref Type3 Argument3, ref Type4 Argument4 );
+public delegate void Callback< Type1, Type2, Type3, Type4, Type5 >( ref Type1 Argument1, ref Type2 Argument2, ref Type3 Argument3, ref Type4 Argument4, ref Type5 Argument5 );
 
 public static class Constants
 {
