@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using UnityEngine;
@@ -22,12 +23,13 @@ public abstract class Host : IDisposable
 	}
 
 	/// <summary>
-	/// A new start of the program: the game's statics as a new process has them, no objects, the
-	/// scenes registered again, PlayerPrefs read back from the file.
+	/// A new start of the program: the statics of the game, the UI library and the plug-ins as a
+	/// new process has them, no objects, the scenes registered again, PlayerPrefs read back from
+	/// the file.
 	/// </summary>
 	protected void Launch()
 	{
-		foreach (Type T in typeof(BuildData).Assembly.GetTypes())
+		foreach (Type T in new Type[] { typeof(BuildData), typeof(UIPanel), typeof(BillingService) }.SelectMany(A => A.Assembly.GetTypes()))
 		{
 			if (T.IsGenericTypeDefinition)
 				continue;

@@ -18,24 +18,24 @@ public class CoinListener : MonoBehaviour
     void UpdateCoins()
     {
         int coins = 0;
-        Messenger<int>.BroadcastToAllListeners("GetCoins", ref coins);
+        Messenger<int>.BroadcastToAllListeners("GetNuts", ref coins);
         m_Coins.Text = coins.ToString();
     }
 
     void OnEnable()
     {
-        Messenger<int>.AddListener(gameObject, "AddCoins", OnAddCoins);
+        Messenger<int>.AddListener(gameObject, "AddNuts", OnAddCoins);
     }
 
     void OnDisable()
     {
-        Messenger<int>.RemoveListener(gameObject, "AddCoins", OnAddCoins);
+        Messenger<int>.RemoveListener(gameObject, "AddNuts", OnAddCoins);
     }
 
     void OnAddCoins(ref int Coins)
     {
-        // Delayed so the coin total is read after the owner of "GetCoins" has handled the same
-        // "AddCoins" message.
+        // Delayed so the coin total is read after the owner of "GetNuts" has handled the same
+        // "AddNuts" message.
         Invoke("UpdateCoins", 0.001f);
     }
 }

@@ -14,7 +14,7 @@ public class GoodieHintListener : MonoBehaviour
 	void CheckToShowHint()
 	{
 		int coins = 0;
-		Messenger<int>.BroadcastToAllListeners( "GetCoins", ref coins );
+		Messenger<int>.BroadcastToAllListeners( "GetNuts", ref coins );
 		
 		// The comparison is strict, so with the default of 800 it takes 801 coins to trigger the
 		// hint.
@@ -27,14 +27,14 @@ public class GoodieHintListener : MonoBehaviour
 
     void OnEnable()
     {
-		Messenger<int>.AddListener( gameObject, "AddCoins", OnAddCoins );
-		// Deferred check so coin holders have a chance to register and answer "GetCoins" first.
+		Messenger<int>.AddListener( gameObject, "AddNuts", OnAddCoins );
+		// Deferred check so coin holders have a chance to register and answer "GetNuts" first.
 		Invoke( "CheckToShowHint", .001f );
 	}
 	
     void OnDisable()
     {
-		Messenger<int>.RemoveListener( gameObject, "AddCoins", OnAddCoins );
+		Messenger<int>.RemoveListener( gameObject, "AddNuts", OnAddCoins );
 	}
 	
 	void OnAddCoins(ref int Coins)

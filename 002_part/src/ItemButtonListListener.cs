@@ -142,7 +142,7 @@ public class ItemButtonListListener : MonoBehaviour
 			item.optionID = item.button._optionID;
 			// Finds the count label by child name; when it is missing, the button is listed
 			// without a count.
-			item.count = lObject.gameObject.GetComponentInSpecificChild<SpriteText>( _buttonCountTextName );
+			item.count = GameObjectHelpers.GetComponentInSpecificChild<SpriteText>( lObject.gameObject, _buttonCountTextName );
 			if (item.count != null)
 				item.count.Text = optionCount.ToString();
 			

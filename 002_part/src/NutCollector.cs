@@ -75,12 +75,12 @@ public class NutCollector : MonoBehaviour
 	/// </summary>
 	private void RecordNuts()
 	{
-		// Only the part not yet saved goes to the profile, so repeated pauses don't count twice.
+		// Only the part not yet saved goes to the player's nuts, so repeated pauses don't count twice.
 		// For example, 30 total with 20 recorded adds 10. A difference of zero or less sends
 		// nothing.
 		int diffNuts = _numNuts - _numRecordedNuts;
 		if ( diffNuts > 0 ) {
-			Messenger<int>.Broadcast(QuavaVoAPIPlayerProfile.GetPlayerProfileGameObject(), "PlayerProfileAlterIgcAmount", ref diffNuts);
+			Messenger<int>.BroadcastToAllListeners("AddNuts", ref diffNuts);
 		}
 		// The record follows the total even when nothing was sent.
 		_numRecordedNuts = _numNuts;

@@ -90,8 +90,7 @@ public class PlayerRankListener : MonoBehaviour
 	{
 		if (rank.rewardNuts > 0)
 		{
-			GameObject profileInterface = QuavaVoAPIPlayerProfile.GetPlayerProfileGameObject();
-			Messenger<int>.Broadcast(profileInterface, "PlayerProfileAlterIgcAmount", ref rank.rewardNuts);
+			Messenger<int>.BroadcastToAllListeners("AddNuts", ref rank.rewardNuts);
 		}
 		
 		if (rank.rewardOptionID > 0)

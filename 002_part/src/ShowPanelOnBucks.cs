@@ -11,7 +11,7 @@ public class ShowPanelOnBucks : MonoBehaviour {
 	{
 		yield return null;
 		int bucks = 0;
-		Messenger<int>.BroadcastToAllListeners("PlayerProfileGetIgcAmount", ref bucks);
+		Messenger<int>.BroadcastToAllListeners("GetNuts", ref bucks);
 		if (bucks > _minBucks)
 		{
 			int times = -1;

@@ -51,7 +51,7 @@ public class Task : MonoBehaviour
 
 	protected void GoalCountUpdate()
 	{
-		if (this.m_FullTask != null && this.m_FullTask.type == TaskListener.Type.GOAL_COUNT)
+		if (this.m_FullTask != null && this.m_FullTask.type == TaskListener.STask.ETaskType.GOAL)
 		{
 			Messenger.BroadcastToAllListeners("GoalCountUpdate");
 		}

@@ -1,0 +1,154 @@
+// Replaces the controls of the sprite/panel UI library: buttons, toggles, tabs, progress bars and
+// the pointer input they take. A tap on an enabled button calls its method by name on its script,
+// which is how a button press reaches the game; the host presses a button with Tap().
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public struct POINTER_INFO
+{
+	public enum INPUT_EVENT
+	{
+		NO_CHANGE,
+		PRESS,
+		RELEASE,
+		TAP,
+	}
+
+	public enum POINTER_TYPE
+	{
+		MOUSE,
+		TOUCHPAD,
+	}
+
+	public INPUT_EVENT evt;
+	public POINTER_TYPE type;
+}
+
+public class UIButton : AutoSpriteControlBase
+{
+	public MonoBehaviour scriptWithMethodToInvoke;
+	public string methodToInvoke = "";
+
+	/// <summary>
+	/// A tap on an enabled control calls methodToInvoke on scriptWithMethodToInvoke, private
+	/// methods too.
+	/// </summary>
+	public virtual void OnInput(POINTER_INFO ptr)
+	{
+		if (!controlIsEnabled || ptr.evt != POINTER_INFO.INPUT_EVENT.TAP)
+			return;
+		if (scriptWithMethodToInvoke == null || string.IsNullOrEmpty(methodToInvoke))
+			return;
+		MethodInfo method = null;
+		for (Type t = scriptWithMethodToInvoke.GetType(); method == null && t != null; t = t.BaseType)
+			method = t.GetMethod(methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+		if (method == null)
+		{
+			Debug.LogError("Button '" + name + "' can't call " + scriptWithMethodToInvoke.GetType().Name + "." + methodToInvoke);
+			return;
+		}
+		try
+		{
+			method.Invoke(scriptWithMethodToInvoke, null);
+		}
+		catch (TargetInvocationException e)
+		{
+			Debug.LogException(e.InnerException);
+		}
+	}
+
+	/// <summary>
+	/// The host's press of the button: a tap from a touch.
+	/// </summary>
+	public void Tap()
+	{
+		POINTER_INFO ptr = new POINTER_INFO();
+		ptr.evt = POINTER_INFO.INPUT_EVENT.TAP;
+		ptr.type = POINTER_INFO.POINTER_TYPE.TOUCHPAD;
+		OnInput(ptr);
+	}
+}
+
+/// <summary>
+/// A button with two states; a tap moves to the other state before the method is called.
+/// </summary>
+public class UIStateToggleBtn : UIButton
+{
+	[SerializeField] int m_State;
+
+	public int StateNum
+	{
+		get { return m_State; }
+	}
+
+	public void SetToggleState(int state)
+	{
+		m_State = state;
+	}
+
+	public override void OnInput(POINTER_INFO ptr)
+	{
+		if (controlIsEnabled && ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
+			m_State = (m_State + 1) % 2;
+		base.OnInput(ptr);
+	}
+}
+
+/// <summary>
+/// A tab; Value says whether it is the chosen one.
+/// </summary>
+public class UIPanelTab : AutoSpriteControlBase
+{
+	[SerializeField] bool m_Value;
+
+	public bool Value
+	{
+		get { return m_Value; }
+		set { m_Value = value; }
+	}
+}
+
+public class UIProgressBar : AutoSpriteControlBase
+{
+	[SerializeField] float m_Value;
+
+	public float Value
+	{
+		get { return m_Value; }
+		set { m_Value = value; }
+	}
+}
+
+/// <summary>
+/// Made on first use. Nothing is drawn, so a pointer is over the UI only when the host says so.
+/// </summary>
+public class UIManager
+{
+	static UIManager s_Instance;
+	HashSet<int> m_PointersOverUI = new HashSet<int>();
+
+	public static UIManager instance
+	{
+		get
+		{
+			if (s_Instance == null)
+				s_Instance = new UIManager();
+			return s_Instance;
+		}
+	}
+
+	public bool DidPointerHitUI(int pointerID)
+	{
+		return m_PointersOverUI.Contains(pointerID);
+	}
+
+	public void SetPointerOverUI(int pointerID, bool over)
+	{
+		if (over)
+			m_PointersOverUI.Add(pointerID);
+		else
+			m_PointersOverUI.Remove(pointerID);
+	}
+}
