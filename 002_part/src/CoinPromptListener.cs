@@ -25,12 +25,12 @@ public class CoinPromptListener : MonoBehaviour
 
     void OnEnable()
     {
-        Messenger.AddListener(gameObject, "PromptToBuyCoins", OnPromptToBuyCoins);
+        Messenger.AddListener(gameObject, "PromptToBuyNuts", OnPromptToBuyCoins);
     }
 
     void OnDisable()
     {
-        Messenger.RemoveListener(gameObject, "PromptToBuyCoins", OnPromptToBuyCoins);
+        Messenger.RemoveListener(gameObject, "PromptToBuyNuts", OnPromptToBuyCoins);
     }
 	
 	public void OnGotoPreviousPanel()

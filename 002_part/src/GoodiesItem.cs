@@ -261,9 +261,7 @@ public class GoodiesItem : MonoBehaviour
 				Messenger.BroadcastToAllListeners( "BoughtUpgrade" );
 			}
 			
-			// This compares against "outfits" while OnBuy compares against "outfit", so each check
-			// matches only its own spelling.
-			if (opt.Type == "outfits")
+			if (opt.Type == "outfit")
 			{
 				Messenger.BroadcastToAllListeners( "BoughtOutfit" );
 			}

@@ -56,7 +56,7 @@ public class HeadStartListener : MonoBehaviour
 		if ( null != _effectToAttach )
 		{
 			int		positionInSequence	= 0;
-			Messenger<BasicEffect,float,int,string>.Broadcast( gameObject, "AttachEffect", ref _effectToAttach, ref _headStartDuration, ref positionInSequence, ref _attachPointName );
+			Messenger<BasicEffect,float,int,string>.Broadcast( gameObject, "AttachEffect", ref _effectToAttach, ref headStartDuration, ref positionInSequence, ref _attachPointName );
 		}
 	}
 }

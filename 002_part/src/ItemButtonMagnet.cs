@@ -5,6 +5,10 @@ using UnityEngine;
 /// </summary>
 public class ItemButtonMagnet : ItemButtonBase
 {
+	public GameObject _magnetPrefab;
+	public float _duration = 10.0f;
+	public bool _collectMegaCoral;
+
 	void OnUse()
     {
 		//  Clear the button if the option isn't purchased.  Don't touch the count,
@@ -23,6 +27,6 @@ public class ItemButtonMagnet : ItemButtonBase
 		//  Turn off our option.
 		UseOption( true );
 		
-		Messenger.BroadcastToAllListeners( "ActivateMagnet" );
+		Messenger<GameObject,float,bool>.BroadcastToAllListeners( "ActivateMagnet", ref _magnetPrefab, ref _duration, ref _collectMegaCoral );
 	}
 }

@@ -298,7 +298,7 @@ public class PlayerController : MonoBehaviour
 				return;
 			}
 			
-			int chompIndex = Random.Range( 1, _animChomp.Length );
+			int chompIndex = Random.Range( 0, _animChomp.Length );
 			
 			if( null != _animChomp[ chompIndex ] )
 			{

@@ -14,15 +14,15 @@ public class TaskUseMagnet : Task {
 
   private void OnEnable()
   {
-    Messenger.AddListener(gameObject, "ActivateMagnet", OnActivateMagnet);
+    Messenger<GameObject, float, bool>.AddListener(gameObject, "ActivateMagnet", OnActivateMagnet);
   }
 
   private void OnDisable()
   {
-    Messenger.RemoveListener(gameObject, "ActivateMagnet", OnActivateMagnet);
+    Messenger<GameObject, float, bool>.RemoveListener(gameObject, "ActivateMagnet", OnActivateMagnet);
   }
   
-  private void OnActivateMagnet()
+  private void OnActivateMagnet(ref GameObject prefab, ref float duration, ref bool collectGold)
   {
     if (!IsActive())
       return;
