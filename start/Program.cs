@@ -1,12 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The host's part: registers the scenes, loads the start-up scene (or the one named as the first
-/// argument), then reads the device's input as typed lines and runs the frames. Debug.Log lines
-/// print as they come. End of input quits.
+/// The host's part: starts the servers' stand-in, registers the scenes, loads the start-up scene
+/// (or the one named as the first argument), then reads the device's input as typed lines and
+/// runs the frames. Debug.Log lines print as they come. End of input quits.
 /// </summary>
 public static class Program
 {
@@ -16,33 +17,109 @@ public static class Program
 		Directory.CreateDirectory(Folder);
 		PlayerPrefs.FilePath = Path.Combine(Folder, "PlayerPrefs.json");
 
-		Scenes.Register();
-		Engine.Load(Args.Length > 0 ? Args[0] : Scenes.Name(0));
+		using (StandInServer Server = new StandInServer())
+		{
+			Scenes.ServerUrl = Server.BaseUrl;
+			Scenes.Register();
+			Engine.Load(Args.Length > 0 ? Args[0] : Scenes.Name(0));
 
-		string Line;
-		while (!Engine.QuitRequested && (Line = Console.ReadLine()) != null)
-			Run(Line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
-		if (!Engine.QuitRequested)
-			Engine.Quit();
+			string Line;
+			while (!Engine.QuitRequested && (Line = Console.ReadLine()) != null)
+				Run(Line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
+			if (!Engine.QuitRequested)
+				Engine.Quit();
+		}
 		return 0;
 	}
 
-	static void Run(string[] Words)
+	/// <summary>
+	/// One typed line: the device's screen and sensors, or a look at what is shown.
+	/// </summary>
+	public static void Run(string[] Words)
 	{
 		if (Words.Length == 0)
 			return;
 		switch (Words[0])
 		{
 			case "wait":
-				Engine.Run(float.Parse(Words[1], CultureInfo.InvariantCulture));
+				Engine.Run(Number(Words[1]));
+				return;
+			case "tilt":
+				Vector3 Tilt = Input.acceleration;
+				Input.acceleration = new Vector3(Number(Words[1]), Tilt.y, Tilt.z);
 				break;
+			case "touch":
+				Input.SetTouch(new Vector2(Number(Words[1]), Number(Words[2])));
+				break;
+			case "release":
+				Input.SetTouch(null);
+				break;
+			case "tap":
+				Tap(string.Join(" ", Words, 1, Words.Length - 1));
+				break;
+			case "key":
+				if (Words[1] == "escape")
+					Input.PressKey(KeyCode.Escape);
+				break;
+			case "load":
+				Application.LoadLevel(Words[1]);
+				break;
+			case "look":
+				Console.WriteLine(Look());
+				return;
 			case "quit":
 				Application.Quit();
-				Engine.Frame();
 				break;
 			default:
 				Console.WriteLine("unknown command: " + string.Join(" ", Words));
-				break;
+				return;
 		}
+		Engine.Frame();
+	}
+
+	static float Number(string Word)
+	{
+		return float.Parse(Word, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>
+	/// A UI button that is up, or else a GUI button with that text, gets a tap.
+	/// </summary>
+	public static void Tap(string Name)
+	{
+		GameObject Pressed = GameObject.Find(Name);
+		UIButton Button = null == Pressed ? null : Pressed.GetComponent<UIButton>();
+		if (null != Button)
+			Button.Tap();
+		else
+			GUI.Tap(Name);
+	}
+
+	/// <summary>
+	/// The panels that are up with the texts they show, then the run's score, nuts and distance.
+	/// </summary>
+	public static string Look()
+	{
+		List<string> Lines = new List<string>();
+		foreach (GameObject Shown in Engine.SceneObjects())
+		{
+			if (!Shown.active || null == Shown.GetComponent<UIPanelBase>())
+				continue;
+			List<string> Texts = new List<string>();
+			foreach (SpriteText Label in Shown.GetComponentsInChildren<SpriteText>())
+			{
+				if (!Label.IsHidden() && !string.IsNullOrEmpty(Label.Text))
+					Texts.Add(Label.Text);
+			}
+			Lines.Add("panel " + Shown.name + (Texts.Count > 0 ? ": " + string.Join(" | ", Texts.ToArray()) : string.Empty));
+		}
+		int Score = 0;
+		Messenger<int>.BroadcastToAllListeners("GetNutsGrabbed", ref Score);
+		int Nuts = 0;
+		Messenger<int>.BroadcastToAllListeners("GetNuts", ref Nuts);
+		float Distance = 0.0f;
+		Messenger<float>.BroadcastToAllListeners("GetDistanceTraveled", ref Distance);
+		Lines.Add(string.Format(CultureInfo.InvariantCulture, "scene {0}, run score {1}, distance {2:0.0}, nuts held {3}", Application.loadedLevelName, Score, Distance, Nuts));
+		return string.Join(Environment.NewLine, Lines.ToArray());
 	}
 }

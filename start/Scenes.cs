@@ -1,12 +1,22 @@
+using System;
 using System.IO;
 using UnityEngine;
 
 /// <summary>
 /// The scenes of the build, made in code as the editor's scene files would hold them: each
-/// builder makes the scene's objects with their scripts and inspector values.
+/// builder makes the scene's objects with their scripts, the inspector values their jobs need and
+/// the prefabs they spawn. Art is a blank placeholder. One file per scene; this one holds what
+/// they share and the start-up scene.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
+	/// <summary>
+	/// Where the game's servers are: the stand-in server the start program runs on this machine.
+	/// </summary>
+	public static string ServerUrl = "http://127.0.0.1:8787/";
+
+	public const string TiltCalibrate = "Tilt_Calibrate";
+
 	/// <summary>
 	/// A scene's name as LoadLevel uses it: the file name of its BuildData entry.
 	/// </summary>
@@ -18,15 +28,101 @@ public static class Scenes
 	public static void Register()
 	{
 		Engine.RegisterScene(Name(0), BuildStartup);
+		Engine.RegisterScene(Name(1), BuildStartMenu);
+		Engine.RegisterScene(Name(2), BuildGame);
+		Engine.RegisterScene(Name(3), BuildGameUI);
+		Engine.RegisterScene(Name(4), BuildShop);
+		Engine.RegisterScene(TiltCalibrate, BuildTiltCalibrate);
+		LayerMask.SetLayerName(8, "Magnet");
+		LayerMask.SetLayerName(9, "Flame");
 	}
 
 	/// <summary>
-	/// The start-up scene: waits for its delay, then loads the game scene.
+	/// An object, under a parent when one is given.
+	/// </summary>
+	static GameObject Make(string Name, Transform Parent)
+	{
+		GameObject Made = new GameObject(Name);
+		if (null != Parent)
+			Made.transform.parent = Parent;
+		return Made;
+	}
+
+	static T Make<T>(string Name, Transform Parent) where T : Component
+	{
+		return Make(Name, Parent).AddComponent<T>();
+	}
+
+	/// <summary>
+	/// The blank placeholder for a model or sprite: a renderer with a plain material.
+	/// </summary>
+	static GameObject Art(GameObject Target)
+	{
+		Target.AddComponent<MeshRenderer>().material = new Material();
+		return Target;
+	}
+
+	/// <summary>
+	/// A box collider of the given size on the object.
+	/// </summary>
+	static Collider Box(GameObject Target, Vector3 Size)
+	{
+		Collider Added = Target.AddComponent<Collider>();
+		Added.size = Size;
+		return Added;
+	}
+
+	static SpriteText Text(string Name, Transform Parent, string Shown)
+	{
+		SpriteText Label = Art(Make(Name, Parent)).AddComponent<SpriteText>();
+		Label.Text = Shown;
+		return Label;
+	}
+
+	/// <summary>
+	/// A button that calls Method on Script when tapped.
+	/// </summary>
+	static UIButton Button(string Name, Transform Parent, MonoBehaviour Script, string Method)
+	{
+		UIButton Pressed = Art(Make(Name, Parent)).AddComponent<UIButton>();
+		Pressed.scriptWithMethodToInvoke = Script;
+		Pressed.methodToInvoke = Method;
+		return Pressed;
+	}
+
+	/// <summary>
+	/// A panel of a panel manager, hidden until it is brought in.
+	/// </summary>
+	static UIPanel Panel(string Name, UIPanelManager Manager, int Index)
+	{
+		UIPanel Shown = Make<UIPanel>(Name, Manager.transform);
+		Shown.index = Index;
+		Shown.gameObject.active = false;
+		return Shown;
+	}
+
+	/// <summary>
+	/// The start-up scene: the backend client, settings, social, rate prompt and install
+	/// tracking, which live on across loads, and the loader that moves on to the game scene once
+	/// the backend has preloaded.
 	/// </summary>
 	static void BuildStartup()
 	{
-		GameObject Startup = new GameObject("Startup");
-		QuavaVoStartup Loader = Startup.AddComponent<QuavaVoStartup>();
-		Loader.m_StartScene = "Prototype";
+		QuavaVoStartup Loader = Make<QuavaVoStartup>("Startup", null);
+		Loader.m_StartScene = Name(2);
+		Loader.m_MinimumDelay = 2;
+
+		Make<QuavaVoAPI>("QuavaVoAPI", null).m_ApiHost = ServerUrl;
+
+		Make<StartupSettingsManager>("StartupSettings", null).m_FlurryAPIKey = "stand-in-metrics-key";
+
+		SocialNetworkInterface Social = Make<SocialNetworkInterface>("SocialNetwork", null);
+		Social.FacebookAppID = "000000000000000";
+
+		RateThisApp Rate = Make<RateThisApp>("RateThisApp", null);
+		Rate.m_AutoPopupOnLaunchCounter = true;
+
+		JumptapManager Jumptap = Make<JumptapManager>("Jumptap", null);
+		Jumptap.m_URL = ServerUrl + "jumptap/conversion?hid={0}&app={1}&event=Purchase&date={2}";
 	}
 }

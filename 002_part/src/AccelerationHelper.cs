@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The device tilt from Input, as last read. PlayerController calls OnUpdate and then reads
-/// Acceleration; Tilt_Calibrate never calls OnUpdate, so Acceleration reads the tilt itself when
-/// OnUpdate has not run this frame.
+/// The device tilt in the frame of the screen, as last read. The game runs in landscape, so the
+/// device's long side is the screen's x: screen x is the device's -y and screen y its x.
+/// PlayerController calls OnUpdate and then reads Acceleration; Tilt_Calibrate never calls
+/// OnUpdate, so Acceleration reads the tilt itself when OnUpdate has not run this frame.
 /// </summary>
 public class AccelerationHelper
 {
@@ -22,7 +23,8 @@ public class AccelerationHelper
 
 	public static void OnUpdate()
 	{
-		s_Acceleration = Input.acceleration;
+		Vector3 Device = Input.acceleration;
+		s_Acceleration = new Vector3(-Device.y, Device.x, Device.z);
 		s_ReadFrame = Time.frameCount;
 	}
 }
