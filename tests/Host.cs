@@ -9,12 +9,13 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test starts the application afresh, with its own PlayerPrefs file and the scenes the start
-/// program registers.
+/// Each test starts the application afresh, with its own PlayerPrefs file, its own servers'
+/// stand-in and the scenes the start program registers.
 /// </summary>
 public abstract class Host : IDisposable
 {
 	protected readonly string m_PrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+	protected readonly StandInServer m_Server = new StandInServer();
 
 	protected Host()
 	{
@@ -48,6 +49,7 @@ public abstract class Host : IDisposable
 			}
 		}
 		Engine.Reset();
+		Scenes.ServerUrl = m_Server.BaseUrl;
 		Scenes.Register();
 	}
 
@@ -63,6 +65,7 @@ public abstract class Host : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset();
+		m_Server.Dispose();
 		File.Delete(m_PrefsPath);
 	}
 }
