@@ -83,16 +83,20 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A UI button that is up, or else a GUI button with that text, gets a tap.
+	/// A UI button of that name that is seen, or else a GUI button with that text, gets a tap.
 	/// </summary>
 	public static void Tap(string Name)
 	{
-		GameObject Pressed = GameObject.Find(Name);
-		UIButton Button = null == Pressed ? null : Pressed.GetComponent<UIButton>();
-		if (null != Button)
-			Button.Tap();
-		else
-			GUI.Tap(Name);
+		foreach (GameObject Pressed in Engine.SceneObjects())
+		{
+			UIButton Button = Pressed.GetComponent<UIButton>();
+			if (Pressed.name == Name && Pressed.active && null != Button && (null == Button.renderer || Button.renderer.enabled))
+			{
+				Button.Tap();
+				return;
+			}
+		}
+		GUI.Tap(Name);
 	}
 
 	/// <summary>
@@ -103,12 +107,13 @@ public static class Program
 		List<string> Lines = new List<string>();
 		foreach (GameObject Shown in Engine.SceneObjects())
 		{
-			if (!Shown.active || null == Shown.GetComponent<UIPanelBase>())
+			UIPanelBase Panel = Shown.GetComponent<UIPanelBase>();
+			if (null == Panel || !Panel.IsShown)
 				continue;
 			List<string> Texts = new List<string>();
 			foreach (SpriteText Label in Shown.GetComponentsInChildren<SpriteText>())
 			{
-				if (!Label.IsHidden() && !string.IsNullOrEmpty(Label.Text))
+				if (!Label.IsHidden() && !string.IsNullOrEmpty(Label.Text) && Utilities.GetComponentInParents<UIPanelBase>(Label.gameObject) == Panel)
 					Texts.Add(Label.Text);
 			}
 			Lines.Add("panel " + Shown.name + (Texts.Count > 0 ? ": " + string.Join(" | ", Texts.ToArray()) : string.Empty));

@@ -33,8 +33,11 @@ public static partial class Scenes
 		Engine.RegisterScene(Name(3), BuildGameUI);
 		Engine.RegisterScene(Name(4), BuildShop);
 		Engine.RegisterScene(TiltCalibrate, BuildTiltCalibrate);
+		// The project's layers: the magnet field touches the pickups and nothing else.
 		LayerMask.SetLayerName(8, "Magnet");
 		LayerMask.SetLayerName(9, "Flame");
+		LayerMask.SetLayerName(10, "Pickups");
+		Physics.IgnoreLayerCollision(8, 0);
 	}
 
 	/// <summary>

@@ -45,8 +45,8 @@ public class GameObjectPool
                 {
                     continue;
                 }
-                obj.SetActiveRecursively(true);
             }
+            obj.SetActiveRecursively(true);
         }
 
         return obj;
@@ -73,8 +73,8 @@ public class GameObjectPool
                 }
                 obj.transform.position = position;
                 obj.transform.rotation = rotation;
-                obj.SetActiveRecursively(true);
             }
+            obj.SetActiveRecursively(true);
         }
 
         return obj;

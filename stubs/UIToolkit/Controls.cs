@@ -97,16 +97,29 @@ public class UIStateToggleBtn : UIButton
 }
 
 /// <summary>
-/// A tab; Value says whether it is the chosen one.
+/// A tab; Value says whether it is the chosen one. A tap brings in its panel through its
+/// manager and chooses the tab.
 /// </summary>
-public class UIPanelTab : AutoSpriteControlBase
+public class UIPanelTab : UIButton
 {
+	public UIPanelManager panelManager;
+	public UIPanelBase panel;
 	[SerializeField] bool m_Value;
 
 	public bool Value
 	{
 		get { return m_Value; }
 		set { m_Value = value; }
+	}
+
+	public override void OnInput(POINTER_INFO ptr)
+	{
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && controlIsEnabled && panelManager != null && panel != null)
+		{
+			panelManager.BringIn(panel);
+			m_Value = true;
+		}
+		base.OnInput(ptr);
 	}
 }
 

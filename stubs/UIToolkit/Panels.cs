@@ -1,7 +1,12 @@
-// Replaces the panels of the sprite/panel UI library: panels shown and hidden with their objects,
-// and the manager that swaps its child panels and keeps a history to go back through. Nothing
-// is animated: a panel shows or hides at once, and its transition ends late in the same frame,
-// when its delegates run, whether they were added before or after the BringIn or Dismiss.
+// Replaces the panels of the sprite/panel UI library: panels brought in and dismissed, and the
+// manager that swaps its child panels and keeps a history to go back through. Nothing is
+// animated: a panel shows or hides at once, and its transition ends late in the same frame, when
+// its delegates run, whether they were added before or after the BringIn or Dismiss.
+// A panel is up between BringIn and Dismiss. Bringing it in wakes its objects if they are inactive
+// and shows its renderers; panels nested in it stay as they were, but for those that stay awake
+// when not up, which wake with it. Dismissing it deactivates its
+// objects, or, for a panel set not to, only hides its renderers, so its scripts keep listening and
+// it can still be found by name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +39,40 @@ public class UIPanelBase : MonoBehaviour
 	/// One transition for each UIPanelManager.SHOW_MODE, in its order.
 	/// </summary>
 	public EZTransition[] transitions = { new EZTransition(), new EZTransition(), new EZTransition(), new EZTransition() };
+	/// <summary>
+	/// Whether Dismiss deactivates the panel's objects; when not, only its renderers hide.
+	/// </summary>
+	public bool deactivateOnDismiss = true;
+	[SerializeField] bool m_Shown;
 	List<TransitionCompleteDelegate> m_TempDelegates = new List<TransitionCompleteDelegate>();
+
+	/// <summary>
+	/// Whether the panel is up: brought in and not dismissed since.
+	/// </summary>
+	public bool IsShown
+	{
+		get { return m_Shown && gameObject.active && (Outer() == null || Outer().IsShown); }
+	}
+
+	/// <summary>
+	/// The panel this one is nested in, if any.
+	/// </summary>
+	UIPanelBase Outer()
+	{
+		for (Transform t = transform.parent; t != null; t = t.parent)
+		{
+			UIPanelBase outer = t.GetComponent<UIPanelBase>();
+			if (outer != null)
+				return outer;
+		}
+		return null;
+	}
+
+	void Awake()
+	{
+		if (!m_Shown)
+			ShowRenderers(transform, false);
+	}
 
 	public EZTransition GetTransition(UIPanelManager.SHOW_MODE mode)
 	{
@@ -51,14 +89,58 @@ public class UIPanelBase : MonoBehaviour
 
 	public void BringIn()
 	{
-		gameObject.SetActiveRecursively(true);
+		m_Shown = true;
+		if (!gameObject.active)
+			Activate(transform);
+		ShowRenderers(transform, Outer() == null || Outer().IsShown);
 		EndTransition(UIPanelManager.SHOW_MODE.BringInForward);
 	}
 
 	public void Dismiss()
 	{
-		gameObject.SetActiveRecursively(false);
+		m_Shown = false;
+		if (deactivateOnDismiss)
+			gameObject.SetActiveRecursively(false);
+		else
+			ShowRenderers(transform, false);
 		EndTransition(UIPanelManager.SHOW_MODE.DismissForward);
+	}
+
+	/// <summary>
+	/// The panel's own objects, and panels nested in it that are up (or, to wake, that stay awake
+	/// when not up).
+	/// </summary>
+	static bool OwnObject(Transform t, bool waking)
+	{
+		UIPanelBase nested = t.GetComponent<UIPanelBase>();
+		return nested == null || nested.m_Shown || (waking && !nested.deactivateOnDismiss);
+	}
+
+	static void Activate(Transform t)
+	{
+		t.gameObject.active = true;
+		foreach (Transform child in t)
+		{
+			if (OwnObject(child, true))
+				Activate(child);
+		}
+	}
+
+	/// <summary>
+	/// Sprites and text hidden by their own Hide stay hidden.
+	/// </summary>
+	void ShowRenderers(Transform t, bool show)
+	{
+		Renderer r = t.GetComponent<Renderer>();
+		SpriteRoot sprite = t.GetComponent<SpriteRoot>();
+		SpriteText text = t.GetComponent<SpriteText>();
+		if (r != null)
+			r.enabled = show && !(sprite != null && sprite.IsHidden()) && !(text != null && text.IsHidden());
+		foreach (Transform child in t)
+		{
+			if (!show || OwnObject(child, false))
+				ShowRenderers(child, show);
+		}
 	}
 
 	void EndTransition(UIPanelManager.SHOW_MODE mode)

@@ -105,6 +105,7 @@ namespace UnityEngine
 		internal Component AddComponentUnwoken(Type componentType)
 		{
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			Cloner.InitFields(c, 0);
 			c.m_GameObject = this;
 			m_Components.Add(c);
 			return c;

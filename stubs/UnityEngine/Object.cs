@@ -125,7 +125,10 @@ namespace UnityEngine
 						found.Add(c);
 				}
 			}
-			return found.ToArray();
+			Array typed = Array.CreateInstance(type, found.Count);
+			for (int i = 0; i < found.Count; i++)
+				typed.SetValue(found[i], i);
+			return (Object[])typed;
 		}
 	}
 
@@ -229,6 +232,34 @@ namespace UnityEngine
 			fields = list.ToArray();
 			s_Fields[type] = fields;
 			return fields;
+		}
+
+		/// <summary>
+		/// A new script's saved fields start as the engine makes them: empty arrays, lists and
+		/// strings, and new [Serializable] objects, where the script left them null.
+		/// </summary>
+		public static void InitFields(object target, int depth)
+		{
+			if (depth > MaxDepth || IsEngineType(target.GetType()))
+				return;
+			foreach (FieldInfo f in FieldsOf(target.GetType()))
+			{
+				if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(f.FieldType) || IsEngineType(f.FieldType))
+					continue;
+				Type t = f.FieldType;
+				object value = null;
+				if (t.IsArray)
+					value = Array.CreateInstance(t.GetElementType(), 0);
+				else if (t == typeof(string))
+					value = string.Empty;
+				else if (!t.IsValueType && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				{
+					value = Activator.CreateInstance(t, true);
+					InitFields(value, depth + 1);
+				}
+				if (value != null)
+					f.SetValue(target, value);
+			}
 		}
 
 		static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth)

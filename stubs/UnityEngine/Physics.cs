@@ -182,6 +182,26 @@ namespace UnityEngine
 	public static class Physics
 	{
 		static HashSet<KeyValuePair<Collider, Collider>> s_Touching = new HashSet<KeyValuePair<Collider, Collider>>();
+		static HashSet<int> s_Ignored = new HashSet<int>();
+
+		/// <summary>
+		/// The project's collision matrix: objects of these two layers never touch.
+		/// </summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+			if (ignore)
+				s_Ignored.Add(key);
+			else
+				s_Ignored.Remove(key);
+		}
+
+		static bool Ignored(Collider a, Collider b)
+		{
+			int layer1 = a.gameObject.layer;
+			int layer2 = b.gameObject.layer;
+			return s_Ignored.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
+		}
 
 		internal static void Step(float dt)
 		{
@@ -207,7 +227,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
 					Component bodyB = colliders[j].Body();
-					if ((bodyA == null && bodyB == null) || bodyA == bodyB)
+					if ((bodyA == null && bodyB == null) || bodyA == bodyB || Ignored(colliders[i], colliders[j]))
 						continue;
 					if (colliders[i].Overlaps(colliders[j]))
 						touching.Add(new KeyValuePair<Collider, Collider>(colliders[i], colliders[j]));
