@@ -399,8 +399,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A fresh start of the application: no objects, scenes, time or input; PlayerPrefs read
-		/// again from their file.
+		/// A fresh start of the application: no objects, scenes, time or input, the random numbers
+		/// from their start; PlayerPrefs read again from their file.
 		/// </summary>
 		public static void Reset()
 		{
@@ -421,6 +421,7 @@ namespace UnityEngine
 			Time.s_Time = 0.0f;
 			Time.s_DeltaTime = 0.0f;
 			Time.s_FrameCount = 0;
+			Random.seed = 0;
 			Application.Reset();
 			Input.Reset();
 			PlayerPrefs.Load();

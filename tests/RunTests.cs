@@ -1,0 +1,124 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game scene and a run: jobs 2 to 9.
+/// </summary>
+public class RunTests : Play
+{
+	[Fact]
+	public void TheGameSceneLoadsItsUIAndTheShopOnceThenTheRunStarts()
+	{
+		StartRun();
+		Assert.NotNull(GameObject.Find("QuavaVoAPI"));
+		Assert.NotNull(GameObject.Find("SocialNetwork"));
+		Assert.NotNull(GameObject.Find("RateThisApp"));
+		Assert.True(Shown("Game-UI-Panel"));
+
+		Say("load Prototype");
+		RunUntil(() => null != Player() && ShopLinked(), 10.0f);
+		Assert.Single(Engine.SceneObjects().FindAll(Found => Found.name == "Shop-UI"));
+	}
+
+	[Fact]
+	public void TiltSteersThePlayer()
+	{
+		StartRun();
+		Engine.Run(2.0f);
+		float Start = Player().transform.position.x;
+		Say("tilt 0.6");
+		Engine.Run(1.0f);
+		float Left = Player().transform.position.x;
+		Say("tilt -0.6");
+		Engine.Run(2.0f);
+		Assert.NotEqual(Start, Left, 2);
+		Assert.True((Left - Start) * (Player().transform.position.x - Left) < 0.0f);
+	}
+
+	[Fact]
+	public void CalibratingTheTiltReadsTheRestingTiltAsFlat()
+	{
+		Engine.Load(Scenes.TiltCalibrate);
+		Say("tilt 0.4");
+		Assert.Equal("0.40", GameObject.Find("Internal Tilt").GetComponent<GUIText>().text);
+		Say("tap Calibrate");
+		Engine.Run(0.1f);
+		Assert.Equal("0.00", GameObject.Find("Calibrated Tilt").GetComponent<GUIText>().text.Replace("-", ""));
+	}
+
+	[Fact]
+	public void TheLevelSpawnsAndScrollsAndNutsScore()
+	{
+		StartRun();
+		Engine.Run(20.0f);
+		Assert.True(Ask<float>("GetDistanceTraveled") > 100.0f);
+		int Score = Ask<int>("GetNutsGrabbed");
+		Assert.True(Score > 0);
+		Assert.Equal("Score: " + Score, GameObject.Find("Score").GetComponent<SpriteText>().Text);
+	}
+
+	[Fact]
+	public void AHitEndsTheRunWithTheResultsAfterTheAd()
+	{
+		StartRun();
+		Engine.Run(3.0f);
+		PlaceOnPlayer<OwlCollider>().m_Group = "shark";
+		RunUntil(() => MobclixAndroid.FullScreenAdShowing || Shown("Goal-Complete-Panel"), 10.0f);
+		Assert.False(Shown("End-of-Round-Panel"));
+		EndRun();
+		Assert.Equal(1, Ask<GameModeFlight.TrackedStats>("GetStats").m_DeathsByOwl);
+	}
+
+	[Fact]
+	public void TheHelmetAbsorbsOneHit()
+	{
+		StartRun();
+		GiveOption(100, 1);
+		Say("load Prototype");
+		RunUntil(() => null != GameObject.Find("ItemButtonHelmet(Clone)"), 10.0f);
+		Say("tap ItemButtonHelmet(Clone)");
+		Assert.True(Ask<bool>("IsHelmetActive"));
+		Assert.Equal(0, OptionCount(100));
+
+		PlaceOnPlayer<TreeCollider>();
+		Engine.Run(3.0f);
+		Assert.Equal(0, Ask<GameModeFlight.TrackedStats>("GetStats").m_DeathsTotal);
+		EndRun();
+		Assert.Equal(1, Ask<GameModeFlight.TrackedStats>("GetStats").m_DeathsByTree);
+	}
+
+	[Fact]
+	public void AGoalCompletesAndRaisesTheRank()
+	{
+		StartRun();
+		Assert.Equal("Minnow", GameObject.Find("Rank").GetComponent<SpriteText>().Text);
+		int Nuts = Ask<int>("GetNuts");
+		RunUntil(() => Ask<int>("GetTotalGoalScore") > 0, 60.0f);
+		EndRun();
+		Assert.True(Ask<int>("GetSavedRank") > 0);
+		Assert.True(Ask<int>("GetNuts") >= Nuts + 250);
+	}
+
+	[Fact]
+	public void LifetimeStatsAreKeptAcrossALaunchUntilARestart()
+	{
+		StartRun();
+		Engine.Run(5.0f);
+		EndRun();
+		float Longest = Ask<GameModeFlight.TrackedStats>("GetStats").m_LongestFlight;
+		Assert.True(Longest > 0.0f);
+
+		Relaunch();
+		Engine.Load(Scenes.Name(2));
+		Engine.Run(0.5f);
+		GameModeFlight.TrackedStats Stats = Ask<GameModeFlight.TrackedStats>("GetStats");
+		Assert.Equal(1, Stats.m_DeathsTotal);
+		Assert.Equal(Mathf.RoundToInt(Longest), Stats.m_LongestFlight);
+
+		Messenger.BroadcastToAllListeners("Restart");
+		Relaunch();
+		Engine.Load(Scenes.Name(2));
+		Engine.Run(0.5f);
+		Assert.Equal(0, Ask<GameModeFlight.TrackedStats>("GetStats").m_DeathsTotal);
+	}
+}
