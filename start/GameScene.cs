@@ -366,6 +366,18 @@ public static partial class Scenes
 			GameTaskEntry(101, "Coral Hoarder", "Collect 1000 coral", 0, true),
 			GameTaskEntry(102, "Marathon", "Swim 5000m in all", 0, true),
 			GameTaskEntry(103, "Shark Buster", "Break through 3 sharks", 0, true),
+			GameTaskEntry(104, "New Look", "Buy an outfit", 0, true),
+			GameTaskEntry(105, "Kitted Out", "Buy an upgrade", 0, true),
+			GameTaskEntry(106, "Big Spender", "Spend 1000 nuts", 0, true),
+			GameTaskEntry(107, "Window Shopper", "Open the shop 3 times", 0, true),
+			GameTaskEntry(108, "Pulled In", "Use a magnet", 0, true),
+			GameTaskEntry(109, "Quick Off The Mark", "Use a head start", 0, true),
+			GameTaskEntry(110, "Splinters", "Crash into 5 coral trees", 0, true),
+			GameTaskEntry(111, "Shark Bait", "Get caught by 5 sharks", 0, true),
+			GameTaskEntry(112, "Kaboom", "Hit 5 sticks of dynamite", 0, true),
+			GameTaskEntry(113, "Coral Trail", "Swim 500m and collect 50 coral in one swim", 0, false),
+			GameTaskEntry(114, "Hunger Strike", "Swim 300m without a bite", 0, false),
+			GameTaskEntry(115, "Snack Attack", "Collect 30 coral, each within 2 seconds of the last", 0, false),
 		};
 		Listener.m_Tricks = new TaskListener.STask[]
 		{
@@ -386,6 +398,24 @@ public static partial class Scenes
 		Hoarder.m_Required = 1000;
 		GameTask<TaskDistanceTraveled>(Tasks, 102).m_DistanceToTravel = 5000.0f;
 		GameTask<TaskOwlsDestroyed>(Tasks, 103).m_Required = 3;
+		GameTask<TaskBoughtNewOutfit>(Tasks, 104);
+		GameTask<TaskPurchasedUpgrade>(Tasks, 105);
+		GameTask<TaskSpendNuts>(Tasks, 106).m_NutsToSpend = 1000;
+		GameTask<TaskOpenandCloseStore>(Tasks, 107).m_TimesToOpen = 3;
+		GameTask<TaskUseMagnet>(Tasks, 108);
+		GameTask<TaskUseHeadStart>(Tasks, 109);
+		GameTask<TaskCollidedWithTree>(Tasks, 110);
+		GameTask<TaskCollidedWithOwl>(Tasks, 111);
+		GameTask<TaskCollidedWithDynamite>(Tasks, 112);
+		TaskDistanceAndNuts Trail = GameTask<TaskDistanceAndNuts>(Tasks, 113);
+		Trail.m_DistanceToTravel = 500.0f;
+		Trail.m_Type = 0;
+		Trail.m_NutsRequired = 50;
+		GameTask<TaskDistanceWithoutNuts>(Tasks, 114).m_DistanceToTravel = 300.0f;
+		TaskNutsCollectedWithTimeLimit Attack = GameTask<TaskNutsCollectedWithTimeLimit>(Tasks, 115);
+		Attack.m_Type = 0;
+		Attack.m_Required = 30;
+		Attack.m_TimeLimitForEach = 2.0f;
 		TaskOwlsBrushed Near = GameTask<TaskOwlsBrushed>(Tasks, 201);
 		Near.m_Required = 1;
 		Near.m_Group = "shark";

@@ -126,17 +126,18 @@ public static partial class Scenes
 		Prompt.m_CoinsTab = ShopTab("Tab-Coins", Goodies.transform, "Nuts", Pages, MoreNuts);
 		ShopTab("Tab-Stats", Goodies.transform, "Stats", Pages, Stats);
 
-		// The message boxes GoodiesItem and GoodiesManager name. The confirm boxes also show the
+		// The shop opens on its first page; until the UI brings it in, the whole panel is asleep,
+		// so GoodiesManager fetches the store each time it comes in.
+		Pages.BringIn(0);
+		Goodies.gameObject.SetActiveRecursively(false);
+
+		// The message boxes GoodiesItem and GoodiesManager name, awake from the start so they hear
+		// the first message. The confirm boxes also show the
 		// price (real money) or the cost in nuts.
 		ShopMessageBox("Purchase-Confirm-Nuts", Goodies.transform, "Buy these nuts for", "Confirm-Nuts-Price", "Confirm-Nuts-Yes", "Confirm-Nuts-No");
 		ShopMessageBox("Purchase-Confirm-Other", Goodies.transform, "Buy this for nuts:", "Confirm-Other-Cost", "Confirm-Other-Yes", "Confirm-Other-No");
 		ShopMessageBox("Need-Nuts", Goodies.transform, "Not enough nuts. Get more?", null, "Need-Nuts-Yes", "Need-Nuts-No");
 		ShopMessageBox("Not-Connected", Goodies.transform, "Connection problems: we can't contact the store, please try again later!", null, "Not-Connected-OK", null);
-
-		// The shop opens on its first page; until the UI brings it in, the whole panel is asleep,
-		// so GoodiesManager fetches the store each time it comes in.
-		Pages.BringIn(0);
-		Goodies.gameObject.SetActiveRecursively(false);
 	}
 
 	/// <summary>

@@ -100,6 +100,25 @@ public abstract class Play : Host
 	}
 
 	/// <summary>
+	/// After a run, the results' shop button, until the shop has listed the store.
+	/// </summary>
+	protected static void OpenShop()
+	{
+		EndRun();
+		Say("tap Shop-Button");
+		RunUntil(() => Shown("Goodies-Select-Panel") && !Shown("Panel-Loading") && null != Row(100), 5.0f);
+	}
+
+	/// <summary>
+	/// The shop's row of an option.
+	/// </summary>
+	protected static GoodiesItem Row(int Option)
+	{
+		GoodiesItem[] Rows = (GoodiesItem[])UnityEngine.Object.FindObjectsOfType(typeof(GoodiesItem));
+		return System.Array.Find(Rows, Found => Found.m_OptionID == Option);
+	}
+
+	/// <summary>
 	/// The application from its start-up scene to a run under way in the game scene.
 	/// </summary>
 	protected static void StartRun()

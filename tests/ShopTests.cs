@@ -1,0 +1,124 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The shop and the player's balance: jobs 10 and 11.
+/// </summary>
+public class ShopTests : Play
+{
+	static float TaskProgress(int Task)
+	{
+		float Progress = 0.0f;
+		Messenger<int, float>.BroadcastToAllListeners("GetTaskProgress", ref Task, ref Progress);
+		return Progress;
+	}
+
+	[Fact]
+	public void TheStoreIsListedAndAnItemIsBoughtWithNutsAfterTheConfirmBox()
+	{
+		StartRun();
+		Give("AddNuts", 1000);
+		OpenShop();
+		Assert.Equal(10, GameObject.Find("Gear-List").transform.childCount);
+		int Nuts = Ask<int>("GetNuts");
+
+		Row(100).m_BuyButton.Tap();
+		Engine.Frame();
+		Assert.True(Shown("Purchase-Confirm-Other"));
+		Say("tap Confirm-Other-Yes");
+		Engine.Run(0.1f);
+		Assert.Equal(Nuts - 500, Ask<int>("GetNuts"));
+		Assert.Equal(1, OptionCount(100));
+		Assert.Equal((Nuts - 500).ToString(), GameObject.Find("Shop-Nuts-Balance").GetComponent<SpriteText>().Text);
+	}
+
+	[Fact]
+	public void TooFewNutsLeadToTheNutsPage()
+	{
+		StartRun();
+		OpenShop();
+		Give("AddNuts", -Ask<int>("GetNuts"));
+		Row(105).m_BuyButton.Tap();
+		Engine.Frame();
+		Assert.True(Shown("Need-Nuts"));
+		Say("tap Need-Nuts-Yes");
+		Engine.Run(0.1f);
+		Assert.True(Shown("Panel-MoreNuts"));
+		Assert.Equal(0, OptionCount(105));
+	}
+
+	[Fact]
+	public void ARealMoneyNutPackEndsInNotConnectedBecauseBillingAnswersUnpaid()
+	{
+		StartRun();
+		OpenShop();
+		int Nuts = Ask<int>("GetNuts");
+		Say("tap Tab-Coins");
+		Row(200).m_BuyButton.Tap();
+		Engine.Frame();
+		Say("tap Confirm-Nuts-Yes");
+		Engine.Run(0.1f);
+		Assert.True(Shown("Not-Connected"));
+		Assert.Equal(Nuts, Ask<int>("GetNuts"));
+	}
+
+	[Fact]
+	public void BuyingAnOutfitCompletesItsTaskAndReselectingItOnlySetsTheSkin()
+	{
+		StartRun();
+		Give("AddNuts", 3000);
+		OpenShop();
+		int Nuts = Ask<int>("GetNuts");
+		Say("tap Tab-Characters");
+		Row(131).m_BuyButton.Tap();
+		Engine.Frame();
+		Say("tap Confirm-Other-Yes");
+		Engine.Run(0.1f);
+		Assert.Equal(Nuts - 2000, Ask<int>("GetNuts"));
+		Assert.Equal(100.0f, TaskProgress(104));
+
+		Row(131).m_PlayButton.Tap();
+		Engine.Run(0.1f);
+		Assert.Equal(131, Ask<int>("GetSkin"));
+		Assert.Equal(Nuts - 2000, Ask<int>("GetNuts"));
+		Assert.Equal(1, OptionCount(131));
+	}
+
+	[Fact]
+	public void WithoutTheNetworkTheShopUsesItsSavedCopyAndWithoutOneSaysNotConnected()
+	{
+		StartRun();
+		OpenShop();
+		Relaunch();
+		Application.internetReachability = NetworkReachability.NotReachable;
+		StartRun();
+		OpenShop();
+		Assert.False(Shown("Not-Connected"));
+		PlayerOptionParser.Option Helmet = null;
+		int Option = 100;
+		Messenger<int, PlayerOptionParser.Option>.BroadcastToAllListeners("GetOption", ref Option, ref Helmet);
+		Assert.Equal(500, Helmet.CostBang);
+
+		PlayerPrefs.DeleteKey("StoreData");
+		Relaunch();
+		Application.internetReachability = NetworkReachability.NotReachable;
+		StartRun();
+		EndRun();
+		Say("tap Shop-Button");
+		Engine.Run(1.0f);
+		Assert.True(Shown("Not-Connected"));
+		Assert.Null(Row(100));
+	}
+
+	[Fact]
+	public void TheNutsOfARunAreAddedToTheBalanceTheShopSpends()
+	{
+		StartRun();
+		Engine.Run(15.0f);
+		int Score = Ask<int>("GetNutsGrabbed");
+		int Ranks = Ask<int>("GetNuts");
+		OpenShop();
+		Assert.True(Score > 0);
+		Assert.Equal(Ranks + Score, Ask<int>("GetNuts"));
+	}
+}
