@@ -269,9 +269,17 @@ public static partial class Scenes
 		GameObject Gate = Art(Make("Start-Gate", null));
 		Gate.transform.position = new Vector3(0.0f, 2.0f, 15.0f);
 		Gate.transform.localScale = new Vector3(10.0f, 8.0f, 1.0f);
+		// The tutorial sign beside it, a panel the player closes; it is asked whether to hide.
+		UIPanel Tutorial = Make<UIPanel>("Tutorial-Panel", null);
+		Tutorial.transform.position = new Vector3(0.0f, 6.0f, 25.0f);
+		Text("Tutorial-Text", Tutorial.transform, "Tilt to steer. Grab the nuts, dodge the sharks!");
+		CloseThisPanel Close = Tutorial.gameObject.AddComponent<CloseThisPanel>();
+		Button("Tutorial-Close", Tutorial.transform, Close, "OnClicked");
+		Tutorial.BringIn();
 		Controller._introObjects = new MagicLevelController.SIntroObject[]
 		{
 			new MagicLevelController.SIntroObject { _object = Gate, speed = 1.0f },
+			new MagicLevelController.SIntroObject { _object = Tutorial.gameObject, speed = 1.0f },
 		};
 
 		// The seabed, whose texture scrolls under the player, and the water surface above.
