@@ -83,10 +83,16 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A UI button of that name that is seen, or else a GUI button with that text, gets a tap.
+	/// A button of the alert that is up, or a UI button of that name that is seen, or else a GUI
+	/// button with that text, gets a tap.
 	/// </summary>
 	public static void Tap(string Name)
 	{
+		if (EtceteraAndroid.AlertShowing && (Name == EtceteraAndroid.AlertPositiveButton || Name == EtceteraAndroid.AlertNegativeButton))
+		{
+			EtceteraAndroid.ClickAlertButton(Name);
+			return;
+		}
 		foreach (GameObject Pressed in Engine.SceneObjects())
 		{
 			UIButton Button = Pressed.GetComponent<UIButton>();
@@ -100,7 +106,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The panels that are up with the texts they show, then the run's score, nuts and distance.
+	/// The panels that are up with the texts they show, the alert that is up, then the run's score
+	/// and distance, and the nuts held.
 	/// </summary>
 	public static string Look()
 	{
@@ -118,6 +125,8 @@ public static class Program
 			}
 			Lines.Add("panel " + Shown.name + (Texts.Count > 0 ? ": " + string.Join(" | ", Texts.ToArray()) : string.Empty));
 		}
+		if (EtceteraAndroid.AlertShowing)
+			Lines.Add("alert " + EtceteraAndroid.AlertTitle + ": " + EtceteraAndroid.AlertMessage + " [" + EtceteraAndroid.AlertPositiveButton + " | " + EtceteraAndroid.AlertNegativeButton + "]");
 		int Score = 0;
 		Messenger<int>.BroadcastToAllListeners("GetNutsGrabbed", ref Score);
 		int Nuts = 0;

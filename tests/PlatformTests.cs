@@ -74,13 +74,12 @@ public class PlatformTests : Play
 	public void TheRatingPromptAsksAgainWhenPutOffAndNotOnceRated()
 	{
 		LaunchWhenDue();
-		Assert.True(EtceteraAndroid.AlertShowing);
-		EtceteraAndroid.ClickAlertButton("Later");
+		Assert.Contains("alert Enjoying this game?", Program.Look());
+		Say("tap Later");
 		Assert.Null(Application.openedURL);
 
 		LaunchWhenDue();
-		Assert.True(EtceteraAndroid.AlertShowing);
-		EtceteraAndroid.ClickAlertButton("Rate Now!");
+		Say("tap Rate Now!");
 		Assert.StartsWith("market://", Application.openedURL);
 
 		LaunchWhenDue();

@@ -63,6 +63,21 @@ public class ShopTests : Play
 	}
 
 	[Fact]
+	public void ANutPackTheStorePaysForAddsItsNuts()
+	{
+		StartRun();
+		OpenShop();
+		int Nuts = Ask<int>("GetNuts");
+		BillingService.AnswerPaidForTests = true;
+		Say("tap Tab-Coins");
+		Row(201).m_BuyButton.Tap();
+		Engine.Frame();
+		Say("tap Confirm-Nuts-Yes");
+		Engine.Run(0.1f);
+		Assert.Equal(Nuts + 5000, Ask<int>("GetNuts"));
+	}
+
+	[Fact]
 	public void BuyingAnOutfitCompletesItsTaskAndReselectingItOnlySetsTheSkin()
 	{
 		StartRun();

@@ -135,12 +135,12 @@ public class UIProgressBar : AutoSpriteControlBase
 }
 
 /// <summary>
-/// Made on first use. Nothing is drawn, so a pointer is over the UI only when the host says so.
+/// Made on first use. Nothing is drawn, so no pointer is ever over the UI; buttons are tapped by
+/// name.
 /// </summary>
 public class UIManager
 {
 	static UIManager s_Instance;
-	HashSet<int> m_PointersOverUI = new HashSet<int>();
 
 	public static UIManager instance
 	{
@@ -154,14 +154,6 @@ public class UIManager
 
 	public bool DidPointerHitUI(int pointerID)
 	{
-		return m_PointersOverUI.Contains(pointerID);
-	}
-
-	public void SetPointerOverUI(int pointerID, bool over)
-	{
-		if (over)
-			m_PointersOverUI.Add(pointerID);
-		else
-			m_PointersOverUI.Remove(pointerID);
+		return false;
 	}
 }

@@ -279,16 +279,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in m_Coroutines.ToArray())
-			{
-				if (c.m_Name == methodName)
-					c.m_Done = true;
-			}
-			m_Coroutines.RemoveAll(c => c.m_Name == methodName);
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in m_Coroutines)

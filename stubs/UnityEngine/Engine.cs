@@ -146,9 +146,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Sends an engine message (OnApplicationPause, OnApplicationQuit, ...) to every script.
+		/// Sends an engine message (OnApplicationQuit) to every script.
 		/// </summary>
-		public static void SendToAll(string message, params object[] args)
+		static void SendToAll(string message, params object[] args)
 		{
 			Send(Behaviours(), message, false, args);
 		}

@@ -75,11 +75,6 @@ namespace UnityEngine
 				c.RefreshState();
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
-		}
-
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in Engine.SceneObjects())

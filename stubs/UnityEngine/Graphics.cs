@@ -76,12 +76,6 @@ namespace UnityEngine
 			m_Offsets[propertyName] = offset;
 		}
 
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 offset;
-			return m_Offsets.TryGetValue(propertyName, out offset) ? offset : Vector2.zero;
-		}
-
 		public Vector2 GetTextureScale(string propertyName)
 		{
 			return Vector2.one;
@@ -321,17 +315,6 @@ namespace UnityEngine
 		public AnimationState this[string name]
 		{
 			get { return m_States.Find(s => s.name == name); }
-		}
-
-		public bool isPlaying
-		{
-			get { return m_States.Exists(s => s.enabled); }
-		}
-
-		public bool IsPlaying(string name)
-		{
-			AnimationState state = this[name];
-			return state != null && state.enabled;
 		}
 
 		public bool Play()

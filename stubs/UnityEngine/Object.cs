@@ -21,11 +21,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return m_InstanceID;
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().Name + ")";

@@ -146,7 +146,6 @@ namespace UnityEngine
 		static HashSet<int> s_MouseHeld = new HashSet<int>();
 		static HashSet<int> s_MouseDown = new HashSet<int>();
 		static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-		static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
 		public static Vector3 acceleration { get; set; } = new Vector3(0.0f, 0.0f, -1.0f);
 		public static Vector3 mousePosition { get; set; }
@@ -174,10 +173,12 @@ namespace UnityEngine
 			return s_KeysDown.Contains(key);
 		}
 
+		/// <summary>
+		/// The device has no joystick or keyboard axes.
+		/// </summary>
 		public static float GetAxisRaw(string axisName)
 		{
-			float value;
-			return s_Axes.TryGetValue(axisName, out value) ? value : 0.0f;
+			return 0.0f;
 		}
 
 		/// <summary>
@@ -206,11 +207,6 @@ namespace UnityEngine
 			s_KeysDown.Add(key);
 		}
 
-		public static void SetAxis(string axisName, float value)
-		{
-			s_Axes[axisName] = value;
-		}
-
 		internal static void EndFrame()
 		{
 			s_MouseDown.Clear();
@@ -223,7 +219,6 @@ namespace UnityEngine
 			s_MouseHeld.Clear();
 			s_MouseDown.Clear();
 			s_KeysDown.Clear();
-			s_Axes.Clear();
 			acceleration = new Vector3(0.0f, 0.0f, -1.0f);
 			mousePosition = Vector3.zero;
 			multiTouchEnabled = true;
