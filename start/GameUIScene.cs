@@ -71,9 +71,9 @@ public static partial class Scenes
 		UIPanel Sound = Panel("Sound-Panel", Overlays, 5);
 		AudioControlPanel Audio = Sound.gameObject.AddComponent<AudioControlPanel>();
 		Text("Sound-Title", Sound.transform, "Sound");
-		Audio.m_MuteAudioToggleButton = GameUIToggle("Sound-Toggle", Sound.transform, Audio, "ToggleAudioMute");
+		Audio.m_MuteAudioToggleButton = Button<UIStateToggleBtn>("Sound-Toggle", Sound.transform, Audio, "ToggleAudioMute");
 		Audio.m_MuteMusicSpriteText = Text("Music-Label", Sound.transform, "Music");
-		Audio.m_MuteMusicToggleButton = GameUIToggle("Music-Toggle", Sound.transform, Audio, "ToggleMusicMute");
+		Audio.m_MuteMusicToggleButton = Button<UIStateToggleBtn>("Music-Toggle", Sound.transform, Audio, "ToggleMusicMute");
 		GameUIHotkey(Button("Sound-Close", Sound.transform, Sound, "Dismiss"), 5);
 		Sound.gameObject.SetActiveRecursively(false);
 
@@ -308,13 +308,13 @@ public static partial class Scenes
 		// IntroComplete puts away does not leave the world paused.
 		UIPanel Pause = Panel("Pause-Panel", Manager, 3);
 		Pause.gameObject.AddComponent<ActOnDisable>();
-		UIPanelTab PauseButton = GameUITab("Pause-Button", Hud.transform, Manager, Pause);
+		UIPanelTab PauseButton = Tab("Pause-Button", Hud.transform, Manager, Pause);
 		PauseListener Pausing = PauseButton.gameObject.AddComponent<PauseListener>();
 		PauseButton.scriptWithMethodToInvoke = Pausing;
 		PauseButton.methodToInvoke = "Pause";
 		GameUIHotkey(PauseButton, 1);
 		Text("Pause-Title", Pause.transform, "Paused");
-		UIPanelTab Resume = GameUITab("Resume-Button", Pause.transform, Manager, Hud);
+		UIPanelTab Resume = Tab("Resume-Button", Pause.transform, Manager, Hud);
 		Resume.scriptWithMethodToInvoke = Pausing;
 		Resume.methodToInvoke = "Unpause";
 		GameUIHotkey(Resume, 2);
@@ -328,17 +328,6 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A button that brings in a panel of a manager, as the library's tabs do.
-	/// </summary>
-	static UIPanelTab GameUITab(string Name, Transform Parent, UIPanelManager Target, UIPanel Shown)
-	{
-		UIPanelTab Tab = Art(Make(Name, Parent)).AddComponent<UIPanelTab>();
-		Tab.panelManager = Target;
-		Tab.panel = Shown;
-		return Tab;
-	}
-
-	/// <summary>
 	/// Escape taps the button while it is seen; of the buttons seen, the highest priority wins.
 	/// </summary>
 	static void GameUIHotkey(UIButton Target, int Priority)
@@ -346,17 +335,6 @@ public static partial class Scenes
 		ButtonHotkeyListener Hotkey = Target.gameObject.AddComponent<ButtonHotkeyListener>();
 		Hotkey.m_HotKey = KeyCode.Escape;
 		Hotkey.m_PriorityIndex = Priority;
-	}
-
-	/// <summary>
-	/// A two-state button that calls Method on Script when tapped.
-	/// </summary>
-	static UIStateToggleBtn GameUIToggle(string Name, Transform Parent, MonoBehaviour Script, string Method)
-	{
-		UIStateToggleBtn Toggle = Art(Make(Name, Parent)).AddComponent<UIStateToggleBtn>();
-		Toggle.scriptWithMethodToInvoke = Script;
-		Toggle.methodToInvoke = Method;
-		return Toggle;
 	}
 
 	/// <summary>

@@ -83,14 +83,30 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A button that calls Method on Script when tapped.
+	/// A button (or toggle, or tab) that calls Method on Script when tapped.
 	/// </summary>
-	static UIButton Button(string Name, Transform Parent, MonoBehaviour Script, string Method)
+	static T Button<T>(string Name, Transform Parent, MonoBehaviour Script, string Method) where T : UIButton
 	{
-		UIButton Pressed = Art(Make(Name, Parent)).AddComponent<UIButton>();
+		T Pressed = Art(Make(Name, Parent)).AddComponent<T>();
 		Pressed.scriptWithMethodToInvoke = Script;
 		Pressed.methodToInvoke = Method;
 		return Pressed;
+	}
+
+	static UIButton Button(string Name, Transform Parent, MonoBehaviour Script, string Method)
+	{
+		return Button<UIButton>(Name, Parent, Script, Method);
+	}
+
+	/// <summary>
+	/// A tab that brings in its panel through its manager.
+	/// </summary>
+	static UIPanelTab Tab(string Name, Transform Parent, UIPanelManager Manager, UIPanel Shown)
+	{
+		UIPanelTab Chosen = Button<UIPanelTab>(Name, Parent, null, string.Empty);
+		Chosen.panelManager = Manager;
+		Chosen.panel = Shown;
+		return Chosen;
 	}
 
 	/// <summary>

@@ -145,11 +145,9 @@ public static partial class Scenes
 	/// </summary>
 	static UIPanelTab ShopTab(string Name, Transform Parent, string Shown, UIPanelManager Pages, UIPanel Page)
 	{
-		UIPanelTab Tab = Art(Make(Name, Parent)).AddComponent<UIPanelTab>();
-		Tab.Text = Shown;
-		Tab.panelManager = Pages;
-		Tab.panel = Page;
-		return Tab;
+		UIPanelTab Chosen = Tab(Name, Parent, Pages, Page);
+		Chosen.Text = Shown;
+		return Chosen;
 	}
 
 	/// <summary>
