@@ -133,9 +133,8 @@ public class UIPanelBase : MonoBehaviour
 	{
 		Renderer r = t.GetComponent<Renderer>();
 		SpriteRoot sprite = t.GetComponent<SpriteRoot>();
-		SpriteText text = t.GetComponent<SpriteText>();
 		if (r != null)
-			r.enabled = show && !(sprite != null && sprite.IsHidden()) && !(text != null && text.IsHidden());
+			r.enabled = show && !(sprite != null && sprite.IsHidden());
 		foreach (Transform child in t)
 		{
 			if (!show || OwnObject(child, false))

@@ -98,14 +98,12 @@ public class AutoSpriteControlBase : SpriteBase, IUIObject
 }
 
 /// <summary>
-/// A line of text. The text field and the Text property are one value, and so are color and
-/// Color.
+/// A line of text, kept with the colour and hidden state of a sprite. The text field and the Text
+/// property are one value, and so are color and Color.
 /// </summary>
-public class SpriteText : MonoBehaviour
+public class SpriteText : SpriteRoot
 {
 	public string text = "";
-	public Color color = Color.white;
-	[SerializeField] bool m_Hidden;
 	[SerializeField] Camera m_RenderCamera;
 
 	public string Text
@@ -114,32 +112,9 @@ public class SpriteText : MonoBehaviour
 		set { text = value; }
 	}
 
-	public Color Color
-	{
-		get { return color; }
-		set { SetColor(value); }
-	}
-
 	public Camera RenderCamera
 	{
 		get { return m_RenderCamera; }
 		set { m_RenderCamera = value; }
-	}
-
-	public void SetColor(Color c)
-	{
-		color = c;
-	}
-
-	public void Hide(bool hide)
-	{
-		m_Hidden = hide;
-		if (renderer != null)
-			renderer.enabled = !hide;
-	}
-
-	public bool IsHidden()
-	{
-		return m_Hidden;
 	}
 }
