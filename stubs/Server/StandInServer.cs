@@ -81,50 +81,24 @@ public class StandInServer : IDisposable
 			{
 				return; // closed by Dispose
 			}
-			int Status = 200;
 			string Type = "text/xml";
 			string Text;
-			try
-			{
-				lock (m_Lock)
-					Text = Answer(Context.Request, ref Type);
-				if (null == Text)
-				{
-					Status = 404;
-					Type = "text/plain";
-					Text = "Not found";
-				}
-			}
-			catch (Exception e)
-			{
-				Status = 400;
-				Type = "text/plain";
-				Text = e.Message;
-			}
-			byte[] Body = Encoding.UTF8.GetBytes(Text);
-			try
-			{
-				Context.Response.StatusCode = Status;
-				Context.Response.ContentType = Type + "; charset=utf-8";
-				Context.Response.ContentLength64 = Body.Length;
-				Context.Response.OutputStream.Write(Body, 0, Body.Length);
-				Context.Response.Close();
-			}
-			catch (HttpListenerException)
-			{
-				// the client went away
-			}
+			lock (m_Lock)
+				Text = Answer(Context.Request, ref Type);
+			Context.Response.StatusCode = null == Text ? 404 : 200;
+			byte[] Body = Encoding.UTF8.GetBytes(Text ?? "Not found");
+			Context.Response.ContentType = Type + "; charset=utf-8";
+			Context.Response.ContentLength64 = Body.Length;
+			Context.Response.OutputStream.Write(Body, 0, Body.Length);
+			Context.Response.Close();
 		}
 	}
 
 	/// <summary>
-	/// The answer's text, or null for an unknown path or a request that is not a GET. Called under
-	/// the lock.
+	/// The answer's text, or null for an unknown path. Called under the lock.
 	/// </summary>
 	string Answer(HttpListenerRequest Request, ref string Type)
 	{
-		if (Request.HttpMethod != "GET")
-			return null;
 		NameValueCollection Query = Request.QueryString;
 		switch (Request.Url.AbsolutePath.TrimStart('/'))
 		{
