@@ -18,7 +18,7 @@ public static partial class Scenes
 
 		// Lifetime stats, the match timer and the mix turned on at game over.
 		GameModeFlight Mode = Make<GameModeFlight>("GameMode", null);
-		Mode.m_Title = "Magic Coral";
+		Mode.m_Title = "The Reef";
 		Mode.m_GameOverAudioMix = Make<AudioMix>("GameOver-Mix", Mode.transform);
 
 		// The nuts held, the owned options, the rank and the skin.
@@ -141,6 +141,12 @@ public static partial class Scenes
 		Animation SharkAnimation = SharkModel.AddComponent<Animation>();
 		GameClip(SharkAnimation, "swim", 1.0f, WrapMode.Loop);
 		GameClip(SharkAnimation, "Charge", 0.7f, WrapMode.Once);
+		// Halfway through the charge the jaws snap.
+		AnimationEvent Snap = new AnimationEvent();
+		Snap.time = 0.35f;
+		Snap.functionName = "PlayBasicEffect";
+		Snap.objectReferenceParameter = GameEffect("FX-Shark-Snap", 0.5f).gameObject;
+		SharkAnimation["Charge"].clip.AddEvent(Snap);
 		SharkModel.AddComponent<RandomAnimOffset>();
 		SharkModel.AddComponent<SeriouslyPlayAnimation>();
 		SharkModel.AddComponent<AnimationEventHandler>();
@@ -282,10 +288,14 @@ public static partial class Scenes
 			new MagicLevelController.SIntroObject { _object = Tutorial.gameObject, speed = 1.0f },
 		};
 
-		// The seabed, whose texture scrolls under the player, and the water surface above.
+		// The seabed, whose texture scrolls under the player, and the water surface above. The
+		// jet-pack's flames end on the seabed: a body with a box whose top lies below everything
+		// that stands on it.
 		GameObject Seabed = Art(Make("Seabed", null));
 		Seabed.transform.position = new Vector3(0.0f, -1.0f, 40.0f);
 		Seabed.transform.localScale = new Vector3(80.0f, 1.0f, 120.0f);
+		Box(Seabed, new Vector3(1.0f, 0.5f, 1.0f)).center = new Vector3(0.0f, -0.25f, 0.0f);
+		Seabed.AddComponent<Rigidbody>().isKinematic = true;
 		Seabed.AddComponent<ScrollingUV>()._Velocity = new Vector2(0.0f, 0.5f);
 		Controller._groundMesh = Seabed.GetComponent<MeshRenderer>();
 		GameObject Surface = Art(Make("Water-Surface", null));
@@ -413,7 +423,7 @@ public static partial class Scenes
 		GameTask<TaskUseMagnet>(Tasks, 108);
 		GameTask<TaskUseHeadStart>(Tasks, 109);
 		GameTask<TaskCollidedWithTree>(Tasks, 110);
-		GameTask<TaskCollidedWithOwl>(Tasks, 111);
+		GameTask<TaskCollidedWithOwl>(Tasks, 111).m_Group = "shark";
 		GameTask<TaskCollidedWithDynamite>(Tasks, 112);
 		TaskDistanceAndNuts Trail = GameTask<TaskDistanceAndNuts>(Tasks, 113);
 		Trail.m_DistanceToTravel = 500.0f;
@@ -568,6 +578,7 @@ public static partial class Scenes
 	static PlayerController GamePlayer(string Name, GamePlayerKit Kit)
 	{
 		GameObject Player = Art(Engine.Prefab("Player-" + Name));
+		Player.layer = LayerMask.NameToLayer("Player");
 		Box(Player, new Vector3(2.0f, 2.0f, 2.0f));
 		Player.AddComponent<Rigidbody>().isKinematic = true;
 
@@ -620,11 +631,11 @@ public static partial class Scenes
 		// Hears AttachEffect and StopAllEffects sent to the player.
 		Player.AddComponent<BasicEffect>().m_Duration = 0.0f;
 
-		// The outfits: skin 0 is the classic one (the shop sends 0 for the default outfit).
+		// The outfits, one skin for each outfit of the store.
 		PlayerSkinDefinitions Skins = Player.AddComponent<PlayerSkinDefinitions>();
 		Skins.skins = new PlayerSkinDefinitions.Skin[]
 		{
-			GameSkin(0, Name + "-Classic"),
+			GameSkin(130, Name + "-Classic"),
 			GameSkin(131, Name + "-Pirate"),
 			GameSkin(132, Name + "-Astronaut"),
 		};

@@ -78,17 +78,27 @@ public static partial class Scenes
 		Sound.gameObject.SetActiveRecursively(false);
 
 		// Player selection: one panel for each backend character, under its own manager;
-		// PlayerSelection orders them by cost and shows the selected one.
+		// PlayerSelection orders them by cost and shows the selected one. Each panel's tabs step
+		// to the panels beside it, and its choose button selects its character. The default
+		// character is shown until one is chosen.
 		UIPanel Players = Panel("Player-Select-Panel", Overlays, 6);
 		PlayerSelection Selection = Players.gameObject.AddComponent<PlayerSelection>();
 		Text("Player-Select-Title", Players.transform, "Characters");
-		Selection.m_PlayerSelectionPanelManager = Make<UIPanelManager>("Player-Selection-Manager", Players.transform);
+		UIPanelManager Characters = Make<UIPanelManager>("Player-Selection-Manager", Players.transform);
+		Selection.m_PlayerSelectionPanelManager = Characters;
 		Selection.m_PlayerSelectionPanels = new UIPanel[]
 		{
-			GameUIPlayerPanel("Player-Sugar", "Sugar", 300, Selection.m_PlayerSelectionPanelManager),
-			GameUIPlayerPanel("Player-Rocky", "Rocky", 301, Selection.m_PlayerSelectionPanelManager),
-			GameUIPlayerPanel("Player-Flash", "Flash", 302, Selection.m_PlayerSelectionPanelManager),
+			GameUIPlayerPanel("Player-Sugar", "Sugar", 300, Characters),
+			GameUIPlayerPanel("Player-Rocky", "Rocky", 301, Characters),
+			GameUIPlayerPanel("Player-Flash", "Flash", 302, Characters),
 		};
+		for (int Index = 0; Index < 3; Index++)
+		{
+			Transform Character = Selection.m_PlayerSelectionPanels[Index].transform;
+			Tab("Character-Previous", Character, Characters, Selection.m_PlayerSelectionPanels[(Index + 2) % 3]);
+			Tab("Character-Next", Character, Characters, Selection.m_PlayerSelectionPanels[(Index + 1) % 3]);
+		}
+		Characters.BringIn(Selection.m_PlayerSelectionPanels[0]);
 		GameUIHotkey(Button("Characters-Close", Players.transform, Players, "Dismiss"), 4);
 		Players.gameObject.SetActiveRecursively(false);
 
@@ -135,6 +145,7 @@ public static partial class Scenes
 		UIPanelManager SocialManager = Make<UIPanelManager>("Social-Panel-Manager", Root.transform);
 		UIPanel Prompt = Panel("Facebook-Prompt-Panel", SocialManager, 0);
 		Text("Facebook-Prompt-Text", Prompt.transform, "Log in to Facebook to compare scores with your friends!");
+		Button("Facebook-Prompt-Login", Prompt.transform, null, string.Empty).AddValueChangedDelegate(Pressed => SocialNetworkInterface.Facebook_Login());
 		GameUIHotkey(Button("Facebook-Prompt-Close", Prompt.transform, Prompt, "Dismiss"), 4);
 		Prompt.gameObject.SetActiveRecursively(false);
 
@@ -204,8 +215,11 @@ public static partial class Scenes
 
 		Make<TaskUpdateListener>("Task-Update", Hud.transform).TaskUpdateEffect = TaskPulse;
 
-		// The match time (GameMode's gauge); nothing sets its timer, so it shows no time.
+		// The match time: GameMode hands its timer to this gauge.
 		Text("Match-Time", Hud.transform, string.Empty).gameObject.AddComponent<UIGaugeTime>();
+
+		// The interstitial ad covers the HUD: it is hidden while the ad is up.
+		Root.AddComponent<HideOnInterstitialAd>().m_ObjectsToHide = new GameObject[] { Hud.gameObject };
 
 		// Panel 1, the results, brought in after the ad (PlayerHitListener). Its labels hear the
 		// score, the game over and the leaderboard while it is down.
@@ -242,7 +256,9 @@ public static partial class Scenes
 		GoodiesLoader Loader = Shop.gameObject.AddComponent<GoodiesLoader>();
 		Loader.m_PanelLoadingName = "Panel-Loading";
 		Shop.scriptWithMethodToInvoke = Loader;
-		Shop.gameObject.AddComponent<ClickedShopButton>();
+		// Each opening of the shop is also counted ("StoreOpen").
+		ClickedShopButton Clicked = Shop.gameObject.AddComponent<ClickedShopButton>();
+		Shop.AddValueChangedDelegate(Pressed => Clicked.Invoke("OnClickedShop", 0.0f));
 		GoodieHintListener Hint = Shop.gameObject.AddComponent<GoodieHintListener>();
 		Hint.CoinsToShowHint = 800;
 		Hint.m_UseGoodiesHintEffect = ShopHint;
@@ -361,14 +377,18 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A character's panel in the player selection, naming its backend option.
+	/// A character's panel in the player selection, naming its backend option, with the button
+	/// that chooses it. PlayerSelection looks the panels up while they are down, so they stay
+	/// awake then.
 	/// </summary>
 	static UIPanel GameUIPlayerPanel(string Name, string Shown, int OptionID, UIPanelManager Selection)
 	{
 		UIPanel Player = Panel(Name, Selection, 0);
-		Player.gameObject.AddComponent<QuavaVoAPIStoreItem>().m_OptionID = OptionID;
+		Player.deactivateOnDismiss = false;
+		QuavaVoAPIStoreItem Item = Player.gameObject.AddComponent<QuavaVoAPIStoreItem>();
+		Item.m_OptionID = OptionID;
 		Text(Name + "-Name", Player.transform, Shown);
-		Player.gameObject.SetActiveRecursively(false);
+		Button("Character-Choose", Player.transform, Item, "OnChoose");
 		return Player;
 	}
 

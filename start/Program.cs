@@ -55,11 +55,19 @@ public static class Program
 				Input.SetTouch(null);
 				break;
 			case "tap":
-				Tap(string.Join(" ", Words, 1, Words.Length - 1));
+				int Nth;
+				if (Words.Length > 2 && int.TryParse(Words[Words.Length - 1], out Nth))
+					Tap(string.Join(" ", Words, 1, Words.Length - 2), Nth);
+				else
+					Tap(string.Join(" ", Words, 1, Words.Length - 1), 1);
 				break;
 			case "key":
 				if (Words[1] == "escape")
 					Input.PressKey(KeyCode.Escape);
+				break;
+			case "pause":
+			case "resume":
+				Engine.Pause(Words[0] == "pause");
 				break;
 			case "load":
 				Application.LoadLevel(Words[1]);
@@ -83,10 +91,10 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A button of the alert that is up, or a UI button of that name that is seen, or else a GUI
-	/// button with that text, gets a tap.
+	/// A button of the alert that is up, or the Nth UI button of that name that is seen (rows of a
+	/// list share their names), or else a GUI button with that text, gets a tap.
 	/// </summary>
-	public static void Tap(string Name)
+	public static void Tap(string Name, int Nth)
 	{
 		if (EtceteraAndroid.AlertShowing && (Name == EtceteraAndroid.AlertPositiveButton || Name == EtceteraAndroid.AlertNegativeButton))
 		{
@@ -96,7 +104,7 @@ public static class Program
 		foreach (GameObject Pressed in Engine.SceneObjects())
 		{
 			UIButton Button = Pressed.GetComponent<UIButton>();
-			if (Pressed.name == Name && Pressed.active && null != Button && (null == Button.renderer || Button.renderer.enabled))
+			if (Pressed.name == Name && Pressed.active && null != Button && (null == Button.renderer || Button.renderer.enabled) && --Nth == 0)
 			{
 				Button.Tap();
 				return;
@@ -106,8 +114,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The panels that are up with the texts they show, the alert that is up, then the run's score
-	/// and distance, and the nuts held.
+	/// The panels that are up with the texts they show, the GUI texts, the alert that is up, then
+	/// the run's score and distance, and the nuts held.
 	/// </summary>
 	public static string Look()
 	{
@@ -124,6 +132,12 @@ public static class Program
 					Texts.Add(Label.Text);
 			}
 			Lines.Add("panel " + Shown.name + (Texts.Count > 0 ? ": " + string.Join(" | ", Texts.ToArray()) : string.Empty));
+		}
+		foreach (GameObject Shown in Engine.SceneObjects())
+		{
+			GUIText Label = Shown.GetComponent<GUIText>();
+			if (null != Label && Shown.active && Label.enabled)
+				Lines.Add("text " + Shown.name + ": " + Label.text);
 		}
 		if (EtceteraAndroid.AlertShowing)
 			Lines.Add("alert " + EtceteraAndroid.AlertTitle + ": " + EtceteraAndroid.AlertMessage + " [" + EtceteraAndroid.AlertPositiveButton + " | " + EtceteraAndroid.AlertNegativeButton + "]");

@@ -37,7 +37,10 @@ public static partial class Scenes
 		LayerMask.SetLayerName(8, "Magnet");
 		LayerMask.SetLayerName(9, "Flame");
 		LayerMask.SetLayerName(10, "Pickups");
+		LayerMask.SetLayerName(11, "Player");
 		Physics.IgnoreLayerCollision(8, 0);
+		// The jet-pack's flames never touch the player that emits them.
+		Physics.IgnoreLayerCollision(9, 11);
 	}
 
 	/// <summary>

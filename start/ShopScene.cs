@@ -36,12 +36,12 @@ public static partial class Scenes
 		// The nuts held.
 		Text("Shop-Nuts-Balance", Goodies.transform, "0").gameObject.AddComponent<CoinListener>();
 
-		// Back out of the shop; Escape taps it too.
+		// Back out of the shop to the panel it was opened from; Escape taps it too.
 		GoodiesBackListener Back = Goodies.gameObject.AddComponent<GoodiesBackListener>();
 		Back.m_GoodiesPanel = Goodies;
 		Back.m_WaitingPanelName = "Panel-Loading";
 		Back.m_ParentPanelName = "Goodies-Select-Panel";
-		Manager.m_BackButton = Button("Shop-Back", Goodies.transform, Back, "OnBack");
+		Manager.m_BackButton = Button<UIBtnChangePanel>("Shop-Back", Goodies.transform, Back, "OnBack");
 		Manager.m_BackButton.gameObject.AddComponent<ButtonHotkeyListener>().m_HotKey = KeyCode.Escape;
 
 		// The pages, one shown at a time; the prompt to buy nuts and the error page take the
@@ -105,6 +105,8 @@ public static partial class Scenes
 		StatsGenerator._listEntryPrefab = StatRow;
 		StatsGenerator._prefabItemTitle = "Item-Title";
 		StatsGenerator._prefabItemDescription = "Item-Description";
+		// The reset wipes the lifetime stats ("Restart"), then the page lists them again.
+		Button("Stats-Reset", Stats.transform, StatsGenerator, "OnGoodiesReady").AddValueChangedDelegate(Pressed => Messenger.BroadcastToAllListeners("Restart"));
 
 		// Page 4: the prompt when a confirmed purchase finds too few nuts.
 		UIPanel CoinPrompt = Panel("Panel-Coin-Prompt", Pages, 4);

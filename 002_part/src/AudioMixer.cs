@@ -66,6 +66,14 @@ public class AudioMixer : MonoBehaviour
 	/// <summary>
 	/// A mix field left empty (GameModeFlight sends its field as it is) changes nothing.
 	/// </summary>
+	/// <summary>
+	/// Mixes destroyed with the scene that held them are dropped.
+	/// </summary>
+	void Update()
+	{
+		m_ActiveMixes.RemoveAll(Mix => null == Mix);
+	}
+
 	void OnActivateAudioMix(ref AudioMix Mix)
 	{
 		if (null != Mix)

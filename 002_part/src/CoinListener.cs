@@ -24,6 +24,8 @@ public class CoinListener : MonoBehaviour
 
     void OnEnable()
     {
+        // Read again each time the label wakes, as it misses "AddNuts" while it sleeps.
+        UpdateCoins();
         Messenger<int>.AddListener(gameObject, "AddNuts", OnAddCoins);
     }
 

@@ -115,6 +115,17 @@ public class GameMode : MonoBehaviour
                 m_MatchTimer.Update(Time.deltaTime);
             }
 
+            // The match-time gauge of the UI scene shows the timer once that scene is loaded.
+            if (null == m_UIGaugeMatchTime)
+            {
+                m_UIGaugeMatchTime = FindObjectOfType(typeof(UIGaugeTime)) as UIGaugeTime;
+            }
+            if (null != m_UIGaugeMatchTime)
+            {
+                m_UIGaugeMatchTime.SetTimer(m_MatchTimer);
+                m_UIGaugeMatchTime.RefreshValueFromTimer();
+            }
+
             if (true == m_MatchTimer.GetIsElapsed())
             {
                 GameOver();

@@ -103,6 +103,9 @@ public class PlayerHitListener : MonoBehaviour
 		Messenger<bool>.BroadcastToAllListeners("PauseWorld", ref pause);
 		Messenger.BroadcastToAllListeners("DeactivateMagnet");
 		
+		// Nothing else is hit on the way back to the start, so the run ends once.
+		collider.enabled = false;
+		
 		float floatTime = 0.6f;
 		Messenger<float>.BroadcastToAllListeners("MoveToStart", ref floatTime);
 		

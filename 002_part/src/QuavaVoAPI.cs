@@ -127,20 +127,34 @@ public class QuavaVoAPI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hands out the live option, so a count read after a SetOption sees the change. An unknown
-	/// id leaves Option as it was.
+	/// Hands out the live option, so a count read after a SetOption sees the change. An id the
+	/// host did not list gives an empty option while the player holds it, and otherwise leaves
+	/// Option as it was.
 	/// </summary>
 	void OnGetOption(ref int OptionID, ref QuavaVoAPIModels.Option Option)
 	{
 		QuavaVoAPIModels.Option Found;
 		if (m_Options.TryGetValue(OptionID, out Found))
 			Option = Found;
+		else if (PlayerHolds(OptionID))
+			Option = new QuavaVoAPIModels.Option();
 	}
 
+	/// <summary>
+	/// The user has an option that the host holds values of, or that the player holds in
+	/// PlayerGoodies, where a purchase in the shop puts it.
+	/// </summary>
 	void OnHasOption(ref int OptionID, ref bool HasOption)
 	{
 		QuavaVoAPIModels.Option Found;
-		HasOption = m_Options.TryGetValue(OptionID, out Found) && Found.UserValues.Count > 0;
+		HasOption = (m_Options.TryGetValue(OptionID, out Found) && Found.UserValues.Count > 0) || PlayerHolds(OptionID);
+	}
+
+	static bool PlayerHolds(int OptionID)
+	{
+		int Count = 0;
+		Messenger<int, int>.BroadcastToAllListeners("GetOptionCount", ref OptionID, ref Count);
+		return Count > 0;
 	}
 
 	/// <summary>

@@ -294,6 +294,7 @@ public class TaskListener : MonoBehaviour {
         else if ( task.type == STask.ETaskType.ACHIEVEMENT )
         {
           ReportAchievement(task);
+          Messenger<string>.BroadcastToAllListeners("ShowAchievement", ref task.name);
           save = true;
         }
         else if ( task.type == STask.ETaskType.GOAL )

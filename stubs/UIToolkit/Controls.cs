@@ -26,19 +26,32 @@ public struct POINTER_INFO
 	public POINTER_TYPE type;
 }
 
+public delegate void EZValueChangedDelegate(IUIObject obj);
+
 public class UIButton : AutoSpriteControlBase
 {
 	public MonoBehaviour scriptWithMethodToInvoke;
 	public string methodToInvoke = "";
+	EZValueChangedDelegate m_Changed;
 
 	/// <summary>
-	/// A tap on an enabled control calls methodToInvoke on scriptWithMethodToInvoke, private
-	/// methods too.
+	/// The delegate is called at each tap, before the method.
+	/// </summary>
+	public void AddValueChangedDelegate(EZValueChangedDelegate del)
+	{
+		m_Changed += del;
+	}
+
+	/// <summary>
+	/// A tap on an enabled control calls the delegates, then methodToInvoke on
+	/// scriptWithMethodToInvoke, private methods too.
 	/// </summary>
 	public virtual void OnInput(POINTER_INFO ptr)
 	{
 		if (!controlIsEnabled || ptr.evt != POINTER_INFO.INPUT_EVENT.TAP)
 			return;
+		if (m_Changed != null)
+			m_Changed(this);
 		if (scriptWithMethodToInvoke == null || string.IsNullOrEmpty(methodToInvoke))
 			return;
 		MethodInfo method = null;
@@ -118,6 +131,30 @@ public class UIPanelTab : UIButton
 		{
 			panelManager.BringIn(panel);
 			m_Value = true;
+		}
+		base.OnInput(ptr);
+	}
+}
+
+/// <summary>
+/// A button that changes panels as it is tapped, before its method is called. Only the change
+/// back is made here: the manager of the panel the button sits in moves back through its history.
+/// </summary>
+public class UIBtnChangePanel : UIButton
+{
+	public override void OnInput(POINTER_INFO ptr)
+	{
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && controlIsEnabled)
+		{
+			for (Transform t = transform.parent; t != null; t = t.parent)
+			{
+				UIPanelManager manager = t.GetComponent<UIPanelManager>();
+				if (manager != null)
+				{
+					manager.MoveBack();
+					break;
+				}
+			}
 		}
 		base.OnInput(ptr);
 	}

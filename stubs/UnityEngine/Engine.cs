@@ -146,7 +146,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Sends an engine message (OnApplicationQuit) to every script.
+		/// Sends an engine message (OnApplicationQuit, OnApplicationPause) to every script.
 		/// </summary>
 		static void SendToAll(string message, params object[] args)
 		{
@@ -379,6 +379,15 @@ namespace UnityEngine
 				}
 				load.Value.m_Done = true;
 			}
+		}
+
+		/// <summary>
+		/// What the device does as the application goes to the background (true) and comes back
+		/// (false).
+		/// </summary>
+		public static void Pause(bool paused)
+		{
+			SendToAll("OnApplicationPause", paused);
 		}
 
 		/// <summary>

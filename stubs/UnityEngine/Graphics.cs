@@ -1,6 +1,7 @@
 // Stand-in for the engine: plain holders for what would be drawn and animated. Nothing is drawn;
 // renderers, materials, textures and GUI text keep their values, the camera converts points with a
-// real perspective projection, and animation states keep time as the frames pass.
+// real perspective projection, and animation states keep time as the frames pass, with the calls
+// of their clips' events.
 using System;
 using System.Collections.Generic;
 
@@ -239,6 +240,8 @@ namespace UnityEngine
 
 	public class AnimationClip : Object
 	{
+		internal List<AnimationEvent> m_Events = new List<AnimationEvent>();
+
 		public AnimationClip(string name, float length)
 		{
 			this.name = name;
@@ -246,6 +249,22 @@ namespace UnityEngine
 		}
 
 		public float length { get; private set; }
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			m_Events.Add(evt);
+		}
+	}
+
+	/// <summary>
+	/// A call that a clip makes as it plays past the time: the method of that name, on the scripts
+	/// of the animation's object, with the object as its argument.
+	/// </summary>
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+		public Object objectReferenceParameter;
 	}
 
 	[Serializable]
@@ -357,14 +376,27 @@ namespace UnityEngine
 				state.time = 0.0f;
 		}
 
+		/// <summary>
+		/// Moves the playing clips on and makes the calls of the events they play past.
+		/// </summary>
 		internal void Advance(float dt)
 		{
 			if (!enabled)
 				return;
 			foreach (AnimationState state in m_States)
 			{
-				if (state.enabled)
-					state.Advance(dt);
+				if (!state.enabled)
+					continue;
+				float from = state.time;
+				state.Advance(dt);
+				foreach (AnimationEvent evt in state.clip.m_Events)
+				{
+					if (evt.time > from && evt.time <= from + dt * state.speed)
+					{
+						foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+							mb.SendEngineMessage(evt.functionName, evt.objectReferenceParameter);
+					}
+				}
 			}
 		}
 	}
