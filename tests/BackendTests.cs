@@ -7,22 +7,6 @@ using Xunit;
 /// </summary>
 public class BackendTests : Play
 {
-	/// <summary>
-	/// The value of the next acorn the player picks up.
-	/// </summary>
-	static int NextAcornValue()
-	{
-		int Value = -1;
-		GameObject Listener = new GameObject("Acorn-Listener");
-		Messenger<int, int>.AddListener(Listener, "GrabbedNut", (ref int Type, ref int Amount) =>
-		{
-			if (Type == 1 && Value < 0)
-				Value = Amount;
-		});
-		RunUntil(() => Value >= 0, 60.0f);
-		return Value;
-	}
-
 	[Fact]
 	public void AnUpgradeSavedToTheBackendRaisesTheNutsValueOnTheNextLaunch()
 	{
@@ -113,10 +97,19 @@ public class BackendTests : Play
 		Say("tap Characters-Button");
 		Engine.Frame();
 		Assert.Equal(5000, Engine.SceneObjects().Find(Found => Found.name == "Player-Flash").GetComponent<UIPanel>().index);
-		Give("SetSelectedPlayerOptionID", 302);
+		Assert.True(Shown("Player-Sugar"));
+		Say("tap Character-Previous");
+		Say("tap Character-Choose");
+		Assert.Contains("panel Player-Flash: Flash", Program.Look());
 		Say("load Prototype");
 		RunUntil(() => null != Player(), 5.0f);
 		Assert.Equal("Player-Flash(Clone)", Player().name);
+
+		// The jet-pack burns on: its flames leave the player and end on the seabed.
+		Engine.Run(8.0f);
+		List<GameObject> Flames = Engine.SceneObjects().FindAll(Found => Found.name.StartsWith("Flame-Particle") && Found.active);
+		Assert.NotEmpty(Flames);
+		Assert.All(Flames, Flame => Assert.True(Flame.transform.position.y > -2.0f));
 		Texture2D Icon = null;
 		int Option = 302;
 		Messenger<Texture2D, int>.BroadcastToAllListeners("GetPlayerIcon", ref Icon, ref Option);

@@ -13,6 +13,10 @@ public class MenuTests : Play
 		EndRun();
 		AudioMixer Mixer = AudioMixer.GetAudioMixerGameObject().GetComponent<AudioMixer>();
 		Assert.Single(Mixer.ActiveMixes);
+		Say("load Prototype");
+		RunUntil(() => null != Player(), 5.0f);
+		EndRun();
+		Assert.Single(Mixer.ActiveMixes);
 		Say("tap Sound-Button");
 		Say("tap Sound-Toggle");
 		Assert.True(Ask<bool>("GetIsAudioMuted"));
@@ -32,6 +36,7 @@ public class MenuTests : Play
 	{
 		StartRun();
 		Engine.Run(2.0f);
+		Assert.Equal("09m", GameObject.Find("Match-Time").GetComponent<SpriteText>().Text);
 		Say("tap Pause-Button");
 		float Paused = Ask<float>("GetDistanceTraveled");
 		Engine.Run(2.0f);
@@ -84,10 +89,8 @@ public class MenuTests : Play
 	{
 		UseItem("ItemButtonMagnet(Clone)", 105);
 		Assert.NotNull(GameObject.Find("Item-Magnet-Field(Clone)"));
-		float Progress = 0.0f;
-		int Task = 108;
-		Messenger<int, float>.BroadcastToAllListeners("GetTaskProgress", ref Task, ref Progress);
-		Assert.Equal(100.0f, Progress);
+		Assert.Equal(100.0f, TaskProgress(108));
+		Assert.Contains("panel Achievement-Panel: Pulled In", Program.Look());
 		Assert.Equal(0, OptionCount(105));
 	}
 

@@ -34,7 +34,8 @@ public class PlatformTests : Play
 		StartRun();
 		string Failure = null;
 		Messenger<string>.AddListener(new GameObject("Login-Listener"), "FacebookLoginFailed", (ref string Error) => Failure = Error);
-		SocialNetworkInterface.Facebook_Login();
+		EndRun();
+		Say("tap Facebook-Prompt-Login");
 		Assert.NotNull(Failure);
 		Assert.False(SocialNetworkInterface.IsLoggedInToFacebook);
 	}

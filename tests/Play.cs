@@ -43,6 +43,29 @@ public abstract class Play : Host
 		Messenger<int, int>.BroadcastToAllListeners("AddOption", ref Option, ref Count);
 	}
 
+	protected static float TaskProgress(int Task)
+	{
+		float Progress = 0.0f;
+		Messenger<int, float>.BroadcastToAllListeners("GetTaskProgress", ref Task, ref Progress);
+		return Progress;
+	}
+
+	/// <summary>
+	/// The value of the next acorn the player picks up.
+	/// </summary>
+	protected static int NextAcornValue()
+	{
+		int Value = -1;
+		GameObject Listener = new GameObject("Acorn-Listener");
+		Messenger<int, int>.AddListener(Listener, "GrabbedNut", (ref int Type, ref int Amount) =>
+		{
+			if (Type == 1 && Value < 0)
+				Value = Amount;
+		});
+		RunUntil(() => Value >= 0, 60.0f);
+		return Value;
+	}
+
 	/// <summary>
 	/// Runs frames until the condition holds; fails after the given game time.
 	/// </summary>

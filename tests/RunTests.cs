@@ -40,10 +40,10 @@ public class RunTests : Play
 	{
 		Engine.Load(Scenes.TiltCalibrate);
 		Say("tilt 0.4");
-		Assert.Equal("0.40", GameObject.Find("Internal Tilt").GetComponent<GUIText>().text);
+		Assert.Contains("text Internal Tilt: 0.40", Program.Look());
 		Say("tap Calibrate");
 		Engine.Run(0.1f);
-		Assert.Equal("0.00", GameObject.Find("Calibrated Tilt").GetComponent<GUIText>().text.Replace("-", ""));
+		Assert.Matches("text Calibrated Tilt: -?0.00", Program.Look());
 	}
 
 	[Fact]
@@ -58,15 +58,26 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void AHitEndsTheRunWithTheResultsAfterTheAd()
+	public void ASharkEndsTheRunOnceWithTheResultsAfterTheAd()
 	{
 		StartRun();
 		Engine.Run(3.0f);
-		PlaceOnPlayer<OwlCollider>().m_Group = "shark";
+		// A shark comes ahead of the player; its jaws snap as it charges (an event of the clip).
+		MagicLevelController Level = (MagicLevelController)Object.FindObjectOfType(typeof(MagicLevelController));
+		Object.Instantiate(Level._owlPrefab, Player().transform.position + new Vector3(0.0f, 0.0f, 40.0f), Quaternion.identity);
+		RunUntil(() => null != GameObject.Find("FX-Shark-Snap(Clone)"), 10.0f);
 		RunUntil(() => MobclixAndroid.FullScreenAdShowing || Shown("Goal-Complete-Panel"), 10.0f);
 		Assert.False(Shown("End-of-Round-Panel"));
+		Assert.Null(GameObject.Find("Game-UI-Panel"));
+
+		// A tree on the way back to the start is not another crash.
 		EndRun();
-		Assert.Equal(1, Ask<GameModeFlight.TrackedStats>("GetStats").m_DeathsByOwl);
+		GameModeFlight.TrackedStats Stats = Ask<GameModeFlight.TrackedStats>("GetStats");
+		Assert.Equal(1, Stats.m_DeathsByOwl);
+		Assert.Equal(1, Stats.m_DeathsTotal);
+		Assert.Equal(20.0f, TaskProgress(111));
+		Engine.Run(6.0f);
+		Assert.NotNull(GameObject.Find("Game-UI-Panel"));
 	}
 
 	[Fact]
@@ -115,7 +126,15 @@ public class RunTests : Play
 		Assert.Equal(1, Stats.m_DeathsTotal);
 		Assert.Equal(Mathf.RoundToInt(Longest), Stats.m_LongestFlight);
 
-		Messenger.BroadcastToAllListeners("Restart");
+		// The reset on the shop's stats page wipes them, and the page shows it.
+		Relaunch();
+		StartRun();
+		OpenShop();
+		Say("tap Tab-Stats");
+		Engine.Run(0.1f);
+		Assert.Contains("Total Belly-Ups | 2", Program.Look());
+		Say("tap Stats-Reset");
+		Assert.Contains("Total Belly-Ups | 0", Program.Look());
 		Relaunch();
 		Engine.Load(Scenes.Name(2));
 		Engine.Run(0.5f);

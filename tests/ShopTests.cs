@@ -6,30 +6,31 @@ using Xunit;
 /// </summary>
 public class ShopTests : Play
 {
-	static float TaskProgress(int Task)
-	{
-		float Progress = 0.0f;
-		Messenger<int, float>.BroadcastToAllListeners("GetTaskProgress", ref Task, ref Progress);
-		return Progress;
-	}
-
 	[Fact]
-	public void TheStoreIsListedAndAnItemIsBoughtWithNutsAfterTheConfirmBox()
+	public void TheStoreIsListedAndAnUpgradeBoughtWithNutsCountsOnLaterRuns()
 	{
 		StartRun();
-		Give("AddNuts", 1000);
+		Give("AddNuts", 2000);
 		OpenShop();
 		Assert.Equal(10, GameObject.Find("Gear-List").transform.childCount);
 		int Nuts = Ask<int>("GetNuts");
 
-		Row(100).m_BuyButton.Tap();
-		Engine.Frame();
+		// The eighth row: Golden Nuts.
+		Say("tap Gear-Buy 8");
 		Assert.True(Shown("Purchase-Confirm-Other"));
 		Say("tap Confirm-Other-Yes");
 		Engine.Run(0.1f);
-		Assert.Equal(Nuts - 500, Ask<int>("GetNuts"));
-		Assert.Equal(1, OptionCount(100));
-		Assert.Equal((Nuts - 500).ToString(), GameObject.Find("Shop-Nuts-Balance").GetComponent<SpriteText>().Text);
+		Assert.Equal(Nuts - 1500, Ask<int>("GetNuts"));
+		Assert.Equal(1, OptionCount(120));
+		Assert.Equal((Nuts - 1500).ToString(), GameObject.Find("Shop-Nuts-Balance").GetComponent<SpriteText>().Text);
+
+		// Every acorn is worth two on the next run, and after a launch with the servers down.
+		Say("load Prototype");
+		Assert.Equal(2, NextAcornValue());
+		Relaunch();
+		m_Server.Dispose();
+		StartRun();
+		Assert.Equal(2, NextAcornValue());
 	}
 
 	[Fact]
@@ -85,18 +86,21 @@ public class ShopTests : Play
 		OpenShop();
 		int Nuts = Ask<int>("GetNuts");
 		Say("tap Tab-Characters");
-		Row(131).m_BuyButton.Tap();
-		Engine.Frame();
+		Say("tap Outfit-Buy 2");
 		Say("tap Confirm-Other-Yes");
 		Engine.Run(0.1f);
 		Assert.Equal(Nuts - 2000, Ask<int>("GetNuts"));
 		Assert.Equal(100.0f, TaskProgress(104));
 
-		Row(131).m_PlayButton.Tap();
-		Engine.Run(0.1f);
+		// Classic, for no nuts; then the Pirate put on again, and Classic again.
+		Say("tap Outfit-Buy");
+		Say("tap Confirm-Other-Yes");
+		Say("tap Outfit-Play 2");
 		Assert.Equal(131, Ask<int>("GetSkin"));
 		Assert.Equal(Nuts - 2000, Ask<int>("GetNuts"));
 		Assert.Equal(1, OptionCount(131));
+		Say("tap Outfit-Play 1");
+		Assert.Equal("Sugar-Classic", Player().GetComponent<MeshRenderer>().material.name);
 	}
 
 	[Fact]
@@ -126,7 +130,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void TheNutsOfARunAreAddedToTheBalanceTheShopSpends()
+	public void TheNutsOfARunAreAddedToTheBalanceTheShopShowsAtEachOpening()
 	{
 		StartRun();
 		Engine.Run(15.0f);
@@ -135,5 +139,14 @@ public class ShopTests : Play
 		OpenShop();
 		Assert.True(Score > 0);
 		Assert.Equal(Ranks + Score, Ask<int>("GetNuts"));
+
+		// Back to the results; nuts come while the shop is down; it opens again.
+		Say("tap Shop-Back");
+		Assert.True(Shown("End-of-Round-Panel"));
+		Give("AddNuts", 100);
+		Say("tap Shop-Button");
+		Engine.Run(0.5f);
+		Assert.Equal(Ask<int>("GetNuts").ToString(), GameObject.Find("Shop-Nuts-Balance").GetComponent<SpriteText>().Text);
+		Assert.Equal(200.0f / 3.0f, TaskProgress(107), 3);
 	}
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,14 @@ public class StartupTests : Host
 		Engine.Run(1.2f);
 		Assert.Equal("Prototype", Application.loadedLevelName);
 		Assert.NotNull(GameObject.Find("QuavaVoAPI"));
+
+		// Going to the background saves the metrics.
+		TextWriter Out = System.Console.Out;
+		StringWriter Log = new StringWriter();
+		System.Console.SetOut(Log);
+		Program.Run(new string[] { "pause" });
+		System.Console.SetOut(Out);
+		Assert.Contains("Analytics stand-in: saved", Log.ToString());
 	}
 
 	[Fact]
