@@ -64,9 +64,6 @@ public class AudioMixer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A mix field left empty (GameModeFlight sends its field as it is) changes nothing.
-	/// </summary>
-	/// <summary>
 	/// Mixes destroyed with the scene that held them are dropped.
 	/// </summary>
 	void Update()
@@ -74,6 +71,9 @@ public class AudioMixer : MonoBehaviour
 		m_ActiveMixes.RemoveAll(Mix => null == Mix);
 	}
 
+	/// <summary>
+	/// A mix field left empty (GameModeFlight sends its field as it is) changes nothing.
+	/// </summary>
 	void OnActivateAudioMix(ref AudioMix Mix)
 	{
 		if (null != Mix)
