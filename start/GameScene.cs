@@ -190,13 +190,14 @@ public static partial class Scenes
 		Controller._spawnables[7].spawnHeightOffsetMin = 4.0f;
 		Controller._spawnables[7].spawnHeightOffsetMax = 6.0f;
 		Controller._spawnables[8].spawnAtPlayerHeight = false;
-		// Waves by distance: the shallows have no hazards, the reef adds trees and dragon nuts,
-		// the deep adds dynamite and rotten acorns; after the deep it goes back to the reef.
+		// Waves by distance: the shallows have no hazards, the reef adds trees, dragon nuts and
+		// sharks (-1), the deep adds dynamite and rotten acorns; after the deep it goes back to
+		// the reef.
 		Controller._waveDefinitions = new MagicLevelController.Wave[]
 		{
 			GameWave("Shallows", 300.0f, 0, 1, 2, 3, 8, 9),
-			GameWave("Reef", 400.0f, 0, 1, 2, 3, 4, 6, 8, 9),
-			GameWave("Deep", 400.0f, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9),
+			GameWave("Reef", 400.0f, 0, 1, 2, 3, 4, 6, 8, 9, -1),
+			GameWave("Deep", 400.0f, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, -1),
 		};
 		Controller._waveLoopbackPoint = 1;
 		// A shark every 12 seconds once ten chunks have come.

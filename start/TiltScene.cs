@@ -17,8 +17,6 @@ public static partial class Scenes
 		Box(Ball, Vector3.one);
 
 		Tilt_Calibrate Calibrate = Make<Tilt_Calibrate>("Tilt_Calibrate", null);
-		// Until calibrated, readings pass through unchanged.
-		Calibrate.calibrationMatrix = Matrix4x4.identity;
 		Calibrate.Text1 = Make<GUIText>("Internal Tilt", null);
 		Calibrate.Text2 = Make<GUIText>("Calibrated Tilt", null);
 		Calibrate.TestBall = Ball;

@@ -14,6 +14,7 @@ public class RunTests : Play
 		Assert.NotNull(GameObject.Find("SocialNetwork"));
 		Assert.NotNull(GameObject.Find("RateThisApp"));
 		Assert.True(Shown("Game-UI-Panel"));
+		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
 
 		Say("load Prototype");
 		RunUntil(() => null != Player() && ShopLinked(), 10.0f);
@@ -41,6 +42,7 @@ public class RunTests : Play
 		Engine.Load(Scenes.TiltCalibrate);
 		Say("tilt 0.4");
 		Assert.Contains("text Internal Tilt: 0.40", Program.Look());
+		Assert.Contains("text Calibrated Tilt: 0.40", Program.Look());
 		Say("tap Calibrate");
 		Engine.Run(0.1f);
 		Assert.Matches("text Calibrated Tilt: -?0.00", Program.Look());
@@ -50,11 +52,26 @@ public class RunTests : Play
 	public void TheLevelSpawnsAndScrollsAndNutsScore()
 	{
 		StartRun();
+		// Nuts in a row count for the timed task; a gap past its limit drops it back to zero.
+		RunUntil(() => TaskProgress(115) > 0.0f, 20.0f);
+		Player().GetComponent<Collider>().enabled = false;
+		Engine.Run(3.0f);
+		Assert.Equal(0.0f, TaskProgress(115));
+		Player().GetComponent<Collider>().enabled = true;
+
 		Engine.Run(20.0f);
 		Assert.True(Ask<float>("GetDistanceTraveled") > 100.0f);
 		int Score = Ask<int>("GetNutsGrabbed");
 		Assert.True(Score > 0);
 		Assert.Equal("Score: " + Score, GameObject.Find("Score").GetComponent<SpriteText>().Text);
+
+		// A darting fish ahead of the player, off the origin, is pushed along.
+		GameObject Fish = new GameObject("Darting-Fish");
+		Fish.transform.position = new Vector3(0.0f, 5.0f, 20.0f);
+		Rigidbody Body = Fish.AddComponent<Rigidbody>();
+		Fish.AddComponent<RandomVectorMovement>().ForceVector = Vector3.right;
+		Engine.Run(0.5f);
+		Assert.True(Body.velocity.x > 0.0f);
 	}
 
 	[Fact]
@@ -124,7 +141,8 @@ public class RunTests : Play
 		Engine.Run(0.5f);
 		GameModeFlight.TrackedStats Stats = Ask<GameModeFlight.TrackedStats>("GetStats");
 		Assert.Equal(1, Stats.m_DeathsTotal);
-		Assert.Equal(Mathf.RoundToInt(Longest), Stats.m_LongestFlight);
+		Assert.Equal(Longest, Stats.m_LongestFlight);
+		Assert.Equal(Longest, Stats.m_TotalDistanceTraveled);
 
 		// The reset on the shop's stats page wipes them, and the page shows it.
 		Relaunch();

@@ -4,7 +4,7 @@ using UnityEngine;
 public class Tilt_Calibrate : MonoBehaviour
 {
 
- public Matrix4x4 calibrationMatrix;
+ public Matrix4x4 calibrationMatrix = Matrix4x4.identity;
  	public static Vector3 CallibratedAccel;
 
 //(Testing:)

@@ -36,7 +36,8 @@ public class ButtonHotkeyListener : MonoBehaviour
 
     void LateUpdate()
     {
-        if (m_HighestPriority == m_PriorityIndex)
+        // Hidden buttons hear the claim too, so only one that is seen fires.
+        if (m_HighestPriority == m_PriorityIndex && null != GetComponent<Renderer>() && GetComponent<Renderer>().isVisible)
         {
             ActivateButton();
         }

@@ -46,9 +46,9 @@ public class GameModeFlight : GameMode
 		{
             m_NutsCollected				= TryCatchInt(info, "m_NutsCollected");
             m_CurrentNuts				= TryCatchInt(info, "m_CurrentNuts");
-            m_LongestFlight				= TryCatchInt(info, "m_LongestFlight");
+            m_LongestFlight				= TryCatchFloat(info, "m_LongestFlight");
             m_MostNutsCollected			= TryCatchInt(info, "m_MostNutsCollected");
-			m_TotalDistanceTraveled		= TryCatchInt(info, "m_TotalDistanceTraveled");
+			m_TotalDistanceTraveled		= TryCatchFloat(info, "m_TotalDistanceTraveled");
 			m_LastPlay					= TryCatchInt64(info, "m_LastPlay");
 
             m_DeathsTotal				= TryCatchInt(info, "m_DeathsTotal");
@@ -102,6 +102,22 @@ public class GameModeFlight : GameMode
 
             return val;
         }
+
+		protected float TryCatchFloat(SerializationInfo info, string name)
+		{
+			float val;
+
+			try
+			{
+				val = info.GetSingle(name);
+			}
+			catch (Exception)
+			{
+				val = 0.0f;
+			}
+
+			return val;
+		}
 
 		protected long TryCatchInt64(SerializationInfo info, string name)
 		{

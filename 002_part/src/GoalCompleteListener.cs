@@ -43,6 +43,8 @@ public class GoalCompleteListener : MonoBehaviour
 	{
 		Messenger<int, int, int, bool>.RemoveListener(gameObject, "ShowGoalComplete", OnShowGoalComplete);
 		Messenger.RemoveListener(gameObject, "GoalCompleteButtonPressed", OnGoalCompleteButtonPressed);
+		// Disabling stops the coroutine, so the next goal starts it again.
+		_animateProgressActive = false;
 	}
 	
 	void Start()

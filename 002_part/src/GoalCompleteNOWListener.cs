@@ -128,7 +128,8 @@ public class GoalCompleteNOWListener : MonoBehaviour
 				BasicEffect.PlayEffect(_Panel.gameObject, _EffectOnBringIn);
             _Panel.BringIn();
 
-            // call to auto-dismiss screen
+            // call to auto-dismiss screen; an earlier goal's pending dismissal is dropped
+            CancelInvoke("OnDismiss");
             Invoke("OnDismiss", _SecondsForDisplay);
         }
 	}

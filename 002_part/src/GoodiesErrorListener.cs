@@ -42,7 +42,9 @@ public class GoodiesErrorListener : MonoBehaviour
     {
         if ( null != m_MyPanelManager && null != m_ErrorPanel )
         {
-        	m_PreviousPanelIndex = m_MyPanelManager.CurrentPanel.index;
+        	// A second error keeps the panel from before the first.
+        	if ( m_MyPanelManager.CurrentPanel != m_ErrorPanel )
+        		m_PreviousPanelIndex = m_MyPanelManager.CurrentPanel.index;
 			m_MyPanelManager.BringIn(m_ErrorPanel.index);
 			
 			// Assumes the first SpriteText child is the title and the second is the body, so child

@@ -95,6 +95,9 @@ public class  GoodiesManager : MonoBehaviour
 			Messenger<AudioMix,bool>.Broadcast( AudioMixer.GetAudioMixerGameObject(), "DeactivateAudioMix", ref mix, ref reset );
 		}
 		
+		// Disabling stops a running fetch, so the next enable fetches again.
+		m_Fetch	= false;
+		
 		Messenger<int,PlayerOptionParser.Option>.RemoveListener( gameObject, "GetOption", OnGetOption );
 		Messenger<Dictionary<int,PlayerOptionParser.Option>>.RemoveListener( gameObject, "GetAllOptions", OnGetAllOptions );
 		Messenger<bool>.RemoveListener( gameObject, "ToggleGoodiesLoading", OnToggleLoading );
@@ -181,8 +184,9 @@ public class  GoodiesManager : MonoBehaviour
 						if ( Request.error == null && !Fail ) 
 							break;
 						
-						// A failed or timed-out request is abandoned and a fresh one is started.
-						Request = new WWW( m_URL );
+						// A failed or timed-out request is abandoned and a fresh one is started when
+						// another try follows.
+						if ( tries + 1 < m_WebTries ) Request = new WWW( m_URL );
 						tries++;
 					}
 					
@@ -201,6 +205,7 @@ public class  GoodiesManager : MonoBehaviour
 								// offline copy.
 								Utilities.Save<string>( "StoreData", Request.text );
 								m_StoreActive	= true;
+								m_LastTimeWeUpdated	= Time.realtimeSinceStartup;
 							}
 						}
 						catch ( Exception e )

@@ -92,7 +92,7 @@ public class	HelmetPowerupListener : MonoBehaviour
 		// prefab might not be centered on where we want to attach it - account for
 		// the prefab's transform, and override it so the end result is the instance 
 		// is where we want it
-		Transform	helmetTransform			= _helmetPrefab.transform;
+		Transform	helmetTransform			= ( _doubleHelmetActive && null != _doubleHelmetPrefab ? _doubleHelmetPrefab : _helmetPrefab ).transform;
 		_helmetInstance.transform.localPosition	= helmetTransform.localPosition;
 		_helmetInstance.transform.localRotation	= helmetTransform.localRotation;
 		_helmetInstance.transform.localScale	= helmetTransform.localScale;

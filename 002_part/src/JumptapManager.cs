@@ -12,7 +12,7 @@ public class JumptapManager : MonoBehaviour {
 	public string 	    m_FlagKeyFirstRun   = "FirstRun";
 	public string       m_FlagKeyFirstRunDate = "FirstRunDate";
 	public string 	    m_FlagKeyPurchaseTracked = "PurchaseTracked";
-	public string	    m_DateFormatString  = "yyyyMMddhhmmss";
+	public string	    m_DateFormatString  = "yyyyMMddHHmmss";
 	public string 	    m_URL  			    = "http://a.jumptap.com/a/conversion?hid={0}&app={1}&event=Purchase&date={2}";
 	private float 	    m_WebTimeout 	    = 30;  
 	private int			m_WebTries 			= 3;
@@ -90,13 +90,14 @@ public class JumptapManager : MonoBehaviour {
 				if(Request.error == null && !Fail){
 					//success...no need to try again
 					Succeeded = true;
+					error = string.Empty;
 					break;
 				}else{
 					//remember why it failed, then set this up again for the retry
 					error = Fail ? "Request timed out." : Request.error;
-					// A new request is issued after a failure even on the last try; its result is
-					// never read.
-					Request = new WWW(m_URL);
+					// The failed request is released; a new one is issued only for another try.
+					Request.Dispose();
+					if(tries + 1 < m_WebTries) Request = new WWW(m_URL);
 				}
 				tries++;
 			}
@@ -109,8 +110,7 @@ public class JumptapManager : MonoBehaviour {
 			error = "Problem communicating with JumpTap: Internet unreachable.";
 		}		
 		
-		// Error holds only the most recent failure reason, and a later success does not clear it,
-		// so an error can be logged even when the report went through.
+		// Error holds only the most recent failure reason; a later success clears it.
 		if(error.Length > 0) Debug.LogError("Problem communicating with JumpTap: " + error);
 	}	
 	

@@ -231,7 +231,7 @@ public class LevelController : MonoBehaviour
         _screenSleepTimeout = Screen.sleepTimeout;
         // Keeps the screen awake while the level exists; the old value is restored when the world
         // pauses.
-        Screen.sleepTimeout = 0;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         float groundLength = 200.0f;
 
@@ -365,7 +365,7 @@ public class LevelController : MonoBehaviour
             _paused = pauseWorld;
             if(false == _paused)
             {
-                Screen.sleepTimeout = 0;
+                Screen.sleepTimeout = SleepTimeout.NeverSleep;
             }
             else
             {

@@ -43,9 +43,9 @@ public class MagicLevelController : MonoBehaviour
 		_waveLoopbackPoint = Mathf.Min( _waveLoopbackPoint, _waveDefinitions.Length - 1 );
 
 		_screenSleepTimeout = Screen.sleepTimeout;
-		// A timeout of 0 keeps the screen on while playing. The saved value is put back whenever
-		// the world pauses.
-		Screen.sleepTimeout = 0;
+		// The screen stays on while playing. The saved value is put back whenever the world
+		// pauses.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		float kGetWorldSpaceTextureScale = 200.0f; // Here's a "magic number" for you.  I've copypasted these values from SlidingGround.cs, but I don't know exactly how they should be determined.  If we ever change the scale of the sliding ground, this value will have to change too (or be calculated here and copied to SlidingGround).
 
@@ -248,7 +248,7 @@ public class MagicLevelController : MonoBehaviour
 			// deferred.
 			if( !pauseWorld )
 			{
-				Screen.sleepTimeout = 0;
+				Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			}
 			else
 			{
@@ -748,9 +748,9 @@ public class MagicLevelController : MonoBehaviour
 	void ProcessOwls( float deltaTime )
 	{
 		_owlTimeUntilSpawn -= deltaTime;
-		// Owls need enough chunks spawned. The timer keeps running down in the meantime, so the
-		// first owl comes as soon as the difficulty allows.
-		if( _owlTimeUntilSpawn < 0.0f && _DifficultyCounter > _MinDifficultyForOwls)
+		// Owls need enough chunks spawned and a wave that lists them. The timer keeps running down
+		// in the meantime, so the first owl comes as soon as both allow.
+		if( _owlTimeUntilSpawn < 0.0f && _DifficultyCounter > _MinDifficultyForOwls && IsOwlValidForCurrentWave() )
 		{
 			_owlTimeUntilSpawn = _owlSpawnRate;
 			Vector3 playerPosition = Vector3.zero;

@@ -48,12 +48,12 @@ public class MagnetPowerupListener : MonoBehaviour
         if (_activated) {
             CancelInvoke("OnDeactivateMagnet");
             _expireTime += duration;
-            Invoke("OnDeactivateMagnet", _expireTime - Time.realtimeSinceStartup);
+            Invoke("OnDeactivateMagnet", _expireTime - Time.time);
             return;
         } else {
             // new effect
-            _expireTime = Time.realtimeSinceStartup + duration;
-            Invoke("OnDeactivateMagnet", _expireTime - Time.realtimeSinceStartup);
+            _expireTime = Time.time + duration;
+            Invoke("OnDeactivateMagnet", _expireTime - Time.time);
         }
 
         _activated = true;

@@ -47,7 +47,7 @@ public class MobclixManager : MonoBehaviour {
 		{
 			case AdTypes.FULL_SCREEN:
 				// Requested up front so the ad can be ready by the time DoShowAd runs.
-				// m_AdRequested then keeps DoShowAd from requesting a second time.
+				// m_AdRequested then keeps DoShowAd from requesting a second time until it is shown.
 				MobclixAndroid.requestFullScreenAd();
 				m_AdRequested = true;
 				break;
@@ -169,6 +169,8 @@ public class MobclixManager : MonoBehaviour {
 		
 		AdFinished();
 		s_WaitingForAd = false;
+		// The request is used up; the next full-screen ad asks for a new one.
+		m_AdRequested = false;
 	}
 	
 	// Finished event handler for banner, so we can do some cleanup
@@ -235,11 +237,12 @@ public class MobclixManager : MonoBehaviour {
 				{
 					MobclixAndroid.displayFullScreenAd();
 				}
-				else if (!m_AdRequested)
+				else
 				{
-					// This path alone arms the timeout. If nothing answers within m_AdTimeout,
-					// OnFullScreenAdTimeout finishes the ad.
-					MobclixAndroid.requestAndDisplayFullScreenAd();
+					// Waits for the ad requested in Start, or requests one. If nothing answers
+					// within m_AdTimeout, OnFullScreenAdTimeout finishes the ad.
+					if (!m_AdRequested)
+						MobclixAndroid.requestAndDisplayFullScreenAd();
 					s_WaitingForAd = true;
 					Invoke("OnFullScreenAdTimeout", m_AdTimeout);
 				}

@@ -58,8 +58,8 @@ public class NutCollider : MonoBehaviour
 	IEnumerator UpdateNutItem()
 	{
 		yield return null;
-		// update with current scheme
-		int updateLevel = 0;
+		// update with current scheme; with no tier enabled, no tier's effect is shown
+		int updateLevel = -1;
 		for ( int i = 0 ; i < _nutUpgrades.Length ; i++ ) {
 			// make sure upgraded are deactivated
 			if ( null != _nutUpgrades[i]._FX ) {
@@ -75,7 +75,7 @@ public class NutCollider : MonoBehaviour
 			}
 		}
 		// activate highest version
-		if (updateLevel < _nutUpgrades.Length) {
+		if (updateLevel >= 0) {
 			if ( null != _nutUpgrades[updateLevel]._FX ) {
 				_nutUpgrades[updateLevel]._FX.SetActiveRecursively(true);
 			}

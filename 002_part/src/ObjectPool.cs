@@ -102,10 +102,10 @@ public class GameObjectPool
                 obj.transform.position = newTransform.position;
                 obj.transform.rotation = newTransform.rotation;
             }
-            // Pose and scale are set while obj has no parent, and the parent setter then keeps
-            // that world pose.
-            obj.transform.localScale = newTransform.localScale;
+            // The pose is set while obj has no parent, and the parent setter then keeps that world
+            // pose; the scale is set under the parent, so it matches the spawner's.
             obj.transform.parent = newTransform.parent;
+            obj.transform.localScale = newTransform.localScale;
             obj.SetActiveRecursively(true);
         }
 
@@ -303,7 +303,7 @@ public class GameObjectPoolSpawner : MonoBehaviour
         // afresh, possibly from another random prefab.
         if (null == _myObj)
         {
-            if (null != _Prefab || null != _RandomPrefabs)
+            if (null != _Prefab || (null != _RandomPrefabs && _RandomPrefabs.Length > 0))
             {
                 _myObj = GetNewObject(this.transform);
             }

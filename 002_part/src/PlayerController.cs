@@ -384,8 +384,8 @@ public class PlayerController : MonoBehaviour
 				Vector3 deltaPos = _destination - _destinationStart;
 				// Fraction of the timed move done so far, clamped to 0..1. Example: howLong 2 sent
 				// at time 10 and first seen here at 10 gives perc 0.5 at time 11 and 1 from time
-				// 12 on.
-				float perc = 1.0f - ( ( _timeToDest - Time.time ) / ( _timeToDest - _timeToDestStart ) );
+				// 12 on. A move first seen at or after its deadline is done at once.
+				float perc = Time.time >= _timeToDest ? 1.0f : 1.0f - ( ( _timeToDest - Time.time ) / ( _timeToDest - _timeToDestStart ) );
 				perc = Mathf.Clamp01(perc);
 				
 				_rigidbody.MovePosition( _destinationStart + deltaPos * perc );

@@ -40,19 +40,17 @@ public class PlayerRankListener : MonoBehaviour
 	{
 		int requiredTotalScore = 0;
 		
-		// Returns the first rank whose running total the score reaches, not the highest such rank.
-		// With steps 10 and 20, a score of 35 returns rank 0.
+		// Returns the highest rank whose running total the score reaches, or null for none.
+		// With steps 10 and 20, a score of 35 returns rank 1.
+		rank = null;
 		for (int i = 0; i < _ranks.Length; ++i)
 		{
 			requiredTotalScore += _ranks[i].requiredScore;
 			if (curScore >= requiredTotalScore)
 			{
 				rank = _ranks[i];
-				return;
 			}
 		}
-		
-		rank = null;
 	}
 	
 	void OnGetNextRank(ref int curScore, ref SRank rank, ref int progressIntoRank)

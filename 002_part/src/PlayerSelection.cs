@@ -94,7 +94,8 @@ public class PlayerSelection : MonoBehaviour
 		{
 			foreach(UIPanel panel in m_PlayerSelectionPanels)
 			{
-				QuavaVoAPIStoreItem storeItem = panel.gameObject.GetComponentInChildren<QuavaVoAPIStoreItem>();
+				// Empty slots are passed over, as SortPanels does.
+				QuavaVoAPIStoreItem storeItem = null != panel ? panel.gameObject.GetComponentInChildren<QuavaVoAPIStoreItem>() : null;
 				if(null != storeItem && OptionID == storeItem.m_OptionID)
 				{
 					m_PlayerSelectionPanelManager.BringIn(panel);

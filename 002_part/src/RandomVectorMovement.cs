@@ -30,14 +30,14 @@ public class RandomVectorMovement : MonoBehaviour {
 	{
 		yield return null;
 		RandomSpeed = Random.Range(MinSpeed, MaxSpeed);
-		WorldPosition = transform.TransformPoint(transform.position);
+		WorldPosition = transform.position;
 		StartingXpos = WorldPosition.x;
 	}
 	
 	
 	void FixedUpdate()
 	{
-		WorldPosition = transform.TransformPoint(transform.position);
+		WorldPosition = transform.position;
 		if(BounceOnEdge)
 		{
 			CurrentXOffsetFromStart = WorldPosition.x - StartingXpos;

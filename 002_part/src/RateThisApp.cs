@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -72,11 +73,12 @@ public class RateThisApp : MonoBehaviour
 		EtceteraAndroidManager.alertButtonClickedEvent += new EtceteraAndroidManager.EtceteraAndroidStringDelegate(this.OnRateApp);
 		if (!PlayerPrefs.HasKey("RateThisInstallTime"))
 		{
-			PlayerPrefs.SetString("RateThisInstallTime", DateTime.UtcNow.ToString());
+			PlayerPrefs.SetString("RateThisInstallTime", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
 			PlayerPrefs.Save();
 		}
-		// The install time is saved and parsed with the current culture's DateTime format.
-		DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("RateThisInstallTime", DateTime.UtcNow.ToString()));
+		// The install time is saved and parsed in the invariant culture's format, so a change of
+		// the device's language or region reads it the same.
+		DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("RateThisInstallTime", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		this.m_CurrentLaunchCounter = PlayerPrefs.GetInt("CurrentLaunchCounter", 0);
 		if (this.m_AutoPopupOnLaunchCounter)
 		{
@@ -91,7 +93,7 @@ public class RateThisApp : MonoBehaviour
 				TimeSpan timeSpan2 = new TimeSpan(0, 0, 82800);
 				// Moves the stored time to now minus m_TimeBeforePopup plus 82800 s, so the time
 				// condition holds again 82800 s later.
-				PlayerPrefs.SetString("RateThisInstallTime", (DateTime.UtcNow - timeSpan + timeSpan2).ToString());
+				PlayerPrefs.SetString("RateThisInstallTime", (DateTime.UtcNow - timeSpan + timeSpan2).ToString(CultureInfo.InvariantCulture));
 			}
 			PlayerPrefs.SetInt("CurrentLaunchCounter", this.m_CurrentLaunchCounter);
 			PlayerPrefs.Save();

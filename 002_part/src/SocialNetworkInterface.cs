@@ -411,11 +411,12 @@ public class SocialNetworkInterface : MonoBehaviour
 			}
 		}
 
-		public static void graphRequest( string graphPath, string httpMethod, Hashtable keyValueHash )
+		public static bool graphRequest( string graphPath, string httpMethod, Hashtable keyValueHash )
 		{
 			if(Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 				FacebookBinding.graphRequest(graphPath, httpMethod, keyValueHash);
+				return true;
 			}
 			else if(Application.platform == RuntimePlatform.Android)
 			{
@@ -427,6 +428,11 @@ public class SocialNetworkInterface : MonoBehaviour
 					keyValues.Add(de.Key as string, de.Value as string);
 				}
 				FacebookAndroid.graphRequest(graphPath, httpMethod, keyValues);
+				return true;
+			}
+			else
+			{
+				return false;
 			}
 		}
 	}
@@ -462,7 +468,11 @@ public class SocialNetworkInterface : MonoBehaviour
 		m_FacebookGraphSuccessCB			= r.successCB;
 		m_FacebookGraphFailedCB				= r.failureCB;
 		
-		FacebookInterface.graphRequest(r.graphPath, r.httpMethod, r.keyValueHash);
+		// On an unsupported platform no completion event comes, so the request fails at once.
+		if(!FacebookInterface.graphRequest(r.graphPath, r.httpMethod, r.keyValueHash))
+		{
+			OnFacebookGraphRequestFailed("Facebook Unsupported");
+		}
 	}
 	private static void _FacebookGraphProcessNextRequest()
 	{
@@ -583,8 +593,9 @@ public class SocialNetworkInterface : MonoBehaviour
 
     public static void Facebook_PostAction(string action, Dictionary<string, string> values)
     {
-        // Goes straight to the platform, bypassing the request queue, with no callbacks.
-        FacebookInterface.graphRequest("me/" + action, "POST", new Hashtable(values));
+        // Goes through the request queue, so its completion is not taken for another request's;
+        // no callbacks.
+        FacebookGraphRequest("me/" + action, "POST", new Hashtable(values), null, null);
     }
 
     public static void Facebook_PostToWall(int id, string[] values)
@@ -596,6 +607,9 @@ public class SocialNetworkInterface : MonoBehaviour
         }
 
         WallPost post = (WallPost)s_WallPosts[id];
+		// Handlers left by a dialog that was cancelled are detached first, so a post reports once.
+		SocialNetworkingManager.facebookDialogCompletedWithUrl	-= OnFacebookPostSuccess;
+		FacebookAndroidManager.dialogDidSucceedEvent -= OnFacebookPostSuccess;
 		SocialNetworkingManager.facebookDialogCompletedWithUrl	+= OnFacebookPostSuccess;
 		FacebookAndroidManager.dialogDidSucceedEvent += OnFacebookPostSuccess;
 
@@ -851,15 +865,15 @@ public class SocialNetworkInterface : MonoBehaviour
 			}
 		}
 
-		// An empty or non-numeric key, or one outside int range, throws here. The text then comes
-		// back with that tag and any later ones untouched.
+		// An empty or non-numeric key, or one outside int range or not a code point, throws here.
+		// The text then comes back with that tag and any later ones untouched.
 		try
 		{
 			int charNumber = Int32.Parse(tagKey, numbStyle);
 			// Replace swaps every copy of this tag at once. A successful pass turns a tag of at
-			// least four characters into one, so the text shrinks each time and the recursion
-			// ends.
-			text = text.Replace(fullTag, string.Empty + (char)charNumber);
+			// least four characters into one character (two above 0xFFFF), so the text shrinks
+			// each time and the recursion ends.
+			text = text.Replace(fullTag, char.ConvertFromUtf32(charNumber));
 		}
 		catch(Exception)
 		{

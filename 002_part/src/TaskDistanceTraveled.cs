@@ -14,6 +14,8 @@ public class TaskDistanceTraveled : Task
 		base.Start();
 		// Restores distance from saved percent; for example, 25% of 1000 gives 250.
 		this.m_DistanceTraveled = this.m_Progress * this.m_DistanceToTravel * 0.01f;
+		// A refresh runs Start again; the earlier check stops, so only one polls.
+		base.StopAllCoroutines();
 		base.StartCoroutine(this.CheckDistance());
 	}
 

@@ -160,6 +160,9 @@ public class TaskListener : MonoBehaviour {
         {
           kvp.Value.complete = false;
           kvp.Value.progress = 0f;
+          // Completing made a trick inactive; it takes updates again.
+          if ( kvp.Value.type == STask.ETaskType.TRICK )
+            kvp.Value.active = true;
         }
       }
     }

@@ -101,6 +101,8 @@ public class TaskNutsCollectedWithTimeLimit : Task {
         {
           // Failed time limit
           m_Count = 0;
+          m_Progress = 0f;
+          Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref m_Task, ref m_Progress);
           break;
         }
       }

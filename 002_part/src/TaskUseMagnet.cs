@@ -27,7 +27,7 @@ public class TaskUseMagnet : Task {
     if (!IsActive())
       return;
       
-    if (m_Count >= m_Required)
+    if (m_Required > 0 && m_Count >= m_Required)
       return;
       
     GoalCountUpdate();

@@ -229,7 +229,13 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 800;
 		public static int height { get; set; } = 480;
-		public static int sleepTimeout { get; set; }
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+	}
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
 	}
 
 	public static class SystemInfo
@@ -339,6 +345,13 @@ namespace UnityEngine
 			{
 				error = e.Message;
 			}
+		}
+
+		/// <summary>
+		/// The request was read whole when it was made, so nothing is left to release.
+		/// </summary>
+		public void Dispose()
+		{
 		}
 	}
 
