@@ -5,7 +5,7 @@ public class Tilt_Calibrate : MonoBehaviour
 {
 
  public Matrix4x4 calibrationMatrix = Matrix4x4.identity;
- 	public static Vector3 CallibratedAccel;
+ 	public static Vector3 CalibratedAccel;
 
 //(Testing:)
  public float Internal_Tilt_Y;
@@ -28,14 +28,12 @@ public void FixedUpdate()
 
 	public void OnGUI ()
 	{
-		bool fire_btn_pressed = true;
-
 		// GUI.Button returns true only on the frame it is clicked.
-		if (GUI.Button (new Rect (350, 20, 100, 50), "Calibrate") == fire_btn_pressed) {
+		if (GUI.Button (new Rect (350, 20, 100, 50), "Calibrate")) {
 			CalibrateAccelerometer ();
 		}
 
-		if (GUI.Button (new Rect (350, 80, 100, 50), "Drop New Ball") == fire_btn_pressed) {
+		if (GUI.Button (new Rect (350, 80, 100, 50), "Drop New Ball")) {
 			Instantiate (TestBall, new Vector3 (0, 5, 0), Quaternion.identity);
 		}
 	}
@@ -46,7 +44,7 @@ public void FixedUpdate()
     // Rotation taking straight-down (0,0,-1) onto the resting reading, so flat screen-up gives
     // identity.
     Quaternion q = Quaternion.FromToRotation(new Vector3(0,0,-1), v);
-    Matrix4x4 matrix = Matrix4x4.TRS(Vector3.zero, q, new Vector3(1, 1, 1));
+    Matrix4x4 matrix = Matrix4x4.TRS(Vector3.zero, q, Vector3.one);
     // Inverse maps later readings back into the resting frame, so resting tilt reads as (0,0,-1).
     calibrationMatrix = matrix.inverse;
     }
