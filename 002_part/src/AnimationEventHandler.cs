@@ -39,7 +39,7 @@ public class AnimationEventHandler : MonoBehaviour
 			GameObject	TargetGameObject	= TargetObject as GameObject;
 			if ( null != TargetGameObject )
 			{
-				BasicEffect	Effect	= (BasicEffect)TargetGameObject.GetComponent<BasicEffect>( );
+				BasicEffect	Effect	= TargetGameObject.GetComponent<BasicEffect>( );
 				if ( null != Effect )
 				{
 					BasicEffect.PlayEffect( gameObject, Effect );

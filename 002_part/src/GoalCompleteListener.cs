@@ -112,8 +112,8 @@ public class GoalCompleteListener : MonoBehaviour
 		
 		// A bar value is progress into the rank over its required score, e.g. 30 of 120 gives
 		// 0.25. A required score of zero gives 0 rather than dividing by zero.
-		_currentProgressBarVal = rankBefore.requiredScore > 0 ? ((float)progressIntoBefore)/((float)rankBefore.requiredScore): 0;
-		_desiredProgressBarVal = rankAfter.requiredScore > 0 ? ((float)progressIntoAfter)/((float)rankAfter.requiredScore): 0;
+		_currentProgressBarVal = rankBefore.requiredScore > 0 ? ((float)progressIntoBefore)/rankBefore.requiredScore: 0;
+		_desiredProgressBarVal = rankAfter.requiredScore > 0 ? ((float)progressIntoAfter)/rankAfter.requiredScore: 0;
 		// A level-up is seen only as a change of rank name, so two ranks with the same name count
 		// as no level-up.
 		bool leveledUp = !(rankBefore.name == rankAfter.name);

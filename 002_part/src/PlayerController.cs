@@ -141,7 +141,7 @@ public class PlayerController : MonoBehaviour
 
 			if( null != _animation )
 			{
-				_animIdle = _animation[ "idle" ] as AnimationState;
+				_animIdle = _animation[ "idle" ];
 				if( null != _animIdle )
 				{
 					// Layers: idle on 0, banking on 1 as additive, chomps on 2 as additive, so
@@ -149,9 +149,9 @@ public class PlayerController : MonoBehaviour
 					_animation[ "idle" ].layer = 0;
 				}
 
-				_animLvlStartRun = _animation[ "Lvl Start Run" ] as AnimationState;
+				_animLvlStartRun = _animation[ "Lvl Start Run" ];
 				
-				_animBankLeft = _animation[ "Bank Left" ] as AnimationState;
+				_animBankLeft = _animation[ "Bank Left" ];
 				if( null != _animBankLeft )
 				{
 					_animBankLeft.layer = 1;
@@ -164,7 +164,7 @@ public class PlayerController : MonoBehaviour
 					_animBankLeft.speed = 0.0f;
 				}
 				
-				_animBankRight = _animation[ "Bank Right" ] as AnimationState;
+				_animBankRight = _animation[ "Bank Right" ];
 				if( null != _animBankRight )
 				{
 					_animBankRight.layer = 1;
@@ -175,7 +175,7 @@ public class PlayerController : MonoBehaviour
 					_animBankRight.speed = 0.0f;
 				}
 				
-				_animChomp = new AnimationState[ 3 ] { _animation[ "Chomp 1" ] as AnimationState, _animation[ "Chomp 2" ] as AnimationState, _animation[ "Chomp 3" ] as AnimationState };
+				_animChomp = new AnimationState[ 3 ] { _animation[ "Chomp 1" ], _animation[ "Chomp 2" ], _animation[ "Chomp 3" ] };
 				for( int i = 0; i < _animChomp.Length; ++i )
 				{
 					if( null != _animChomp[ i ] )

@@ -66,7 +66,7 @@ public class StoreStatsListGenerator : MonoBehaviour
 		if (trackedStats != null)
 		{
 			this.CreateNewStat("Coral Saved", trackedStats.m_NutsCollected.ToString());
-			this.CreateNewStat("Most Coral Saved", Mathf.RoundToInt((float)trackedStats.m_MostNutsCollected).ToString());
+			this.CreateNewStat("Most Coral Saved", Mathf.RoundToInt(trackedStats.m_MostNutsCollected).ToString());
 			// Indexes 1, 2 and 4 pick collected types from m_NutsCollectedByType; the array must
 			// be at least 5 long.
 			this.CreateNewStat("Mega Coral Saved", trackedStats.m_NutsCollectedByType[1].ToString());

@@ -10,7 +10,7 @@ public class TaskCollidedWithDynamite : Task
 	{
 		base.Start();
 		// Restores the hit count from saved percent; for example, 40% of 5 gives 2.
-		this.m_DynamiteHitSoFar = Mathf.RoundToInt(this.m_Progress * (float)this.m_DynamiteToHit * 0.01f);
+		this.m_DynamiteHitSoFar = Mathf.RoundToInt(this.m_Progress * this.m_DynamiteToHit * 0.01f);
 	}
 
 	private void OnEnable()
@@ -32,7 +32,7 @@ public class TaskCollidedWithDynamite : Task
 		}
 		this.m_DynamiteHitSoFar++;
 		// A target of zero or less counts as done and avoids dividing by zero.
-		this.m_Progress = ((this.m_DynamiteToHit <= 0) ? 100f : ((float)this.m_DynamiteHitSoFar * 100f / (float)this.m_DynamiteToHit));
+		this.m_Progress = ((this.m_DynamiteToHit <= 0) ? 100f : (this.m_DynamiteHitSoFar * 100f / this.m_DynamiteToHit));
 		Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref this.m_Task, ref this.m_Progress);
 	}
 }

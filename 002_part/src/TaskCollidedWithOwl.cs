@@ -12,7 +12,7 @@ public class TaskCollidedWithOwl : Task
 	{
 		base.Start();
 		// Restores the hit count from saved percent; for example, 60% of 5 gives 3.
-		this.m_OwlsHitSoFar = Mathf.RoundToInt(this.m_Progress * (float)this.m_OwlsToHit * 0.01f);
+		this.m_OwlsHitSoFar = Mathf.RoundToInt(this.m_Progress * this.m_OwlsToHit * 0.01f);
 	}
 
 	private void OnEnable()
@@ -34,7 +34,7 @@ public class TaskCollidedWithOwl : Task
 		}
 		this.m_OwlsHitSoFar++;
 		// A target of zero or less reports 100 and avoids dividing by zero.
-		this.m_Progress = ((this.m_OwlsToHit <= 0) ? 100f : ((float)this.m_OwlsHitSoFar * 100f / (float)this.m_OwlsToHit));
+		this.m_Progress = ((this.m_OwlsToHit <= 0) ? 100f : (this.m_OwlsHitSoFar * 100f / this.m_OwlsToHit));
 		Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref this.m_Task, ref this.m_Progress);
 	}
 }

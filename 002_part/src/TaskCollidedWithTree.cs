@@ -10,7 +10,7 @@ public class TaskCollidedWithTree : Task
 	{
 		base.Start();
 		// Restores the hit count from saved percent; for example, 20% of 5 gives 1.
-		this.m_TreesHitSoFar = Mathf.RoundToInt(this.m_Progress * (float)this.m_TreesToHit * 0.01f);
+		this.m_TreesHitSoFar = Mathf.RoundToInt(this.m_Progress * this.m_TreesToHit * 0.01f);
 	}
 
 	private void OnEnable()
@@ -32,7 +32,7 @@ public class TaskCollidedWithTree : Task
 		}
 		this.m_TreesHitSoFar++;
 		// A target of zero or less reports 100 and avoids dividing by zero.
-		this.m_Progress = ((this.m_TreesToHit <= 0) ? 100f : ((float)this.m_TreesHitSoFar * 100f / (float)this.m_TreesToHit));
+		this.m_Progress = ((this.m_TreesToHit <= 0) ? 100f : (this.m_TreesHitSoFar * 100f / this.m_TreesToHit));
 		Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref this.m_Task, ref this.m_Progress);
 	}
 }

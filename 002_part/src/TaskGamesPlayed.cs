@@ -10,7 +10,7 @@ public class TaskGamesPlayed : Task
 	{
 		base.Start();
 		// Restores games played from saved percent; for example, 67% of 3 rounds to 2.
-		this.m_GamesPlayed = Mathf.RoundToInt(this.m_Progress * (float)this.m_GamesToPlay * 0.01f);
+		this.m_GamesPlayed = Mathf.RoundToInt(this.m_Progress * this.m_GamesToPlay * 0.01f);
 	}
 
 	private void OnEnable()
@@ -32,7 +32,7 @@ public class TaskGamesPlayed : Task
 		}
 		this.m_GamesPlayed++;
 		// A target of zero or less reports 100 and avoids dividing by zero.
-		this.m_Progress = ((this.m_GamesToPlay <= 0) ? 100f : ((float)this.m_GamesPlayed * 100f / (float)this.m_GamesToPlay));
+		this.m_Progress = ((this.m_GamesToPlay <= 0) ? 100f : (this.m_GamesPlayed * 100f / this.m_GamesToPlay));
 		Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref this.m_Task, ref this.m_Progress);
 	}
 }

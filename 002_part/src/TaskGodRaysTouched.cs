@@ -10,7 +10,7 @@ public class TaskGodRaysTouched : Task
 	{
 		base.Start();
 		// Restores the count from saved percent before any new touches are counted.
-		this.m_Count = Mathf.RoundToInt(this.m_Progress * (float)this.m_Required * 0.01f);
+		this.m_Count = Mathf.RoundToInt(this.m_Progress * this.m_Required * 0.01f);
 	}
 
 	private void OnEnable()
@@ -33,7 +33,7 @@ public class TaskGodRaysTouched : Task
 		base.GoalCountUpdate();
 		this.m_Count++;
 		// A requirement of zero or less reports 100 and avoids dividing by zero.
-		this.m_Progress = ((this.m_Required <= 0) ? 100f : ((float)this.m_Count * 100f / (float)this.m_Required));
+		this.m_Progress = ((this.m_Required <= 0) ? 100f : (this.m_Count * 100f / this.m_Required));
 		Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref this.m_Task, ref this.m_Progress);
 	}
 }

@@ -59,7 +59,7 @@ public class TaskNutsCollected : Task {
       }
     }
     // Zero required counts as done at once, avoiding a divide by zero.
-    m_Progress = m_Required > 0 ? (float)m_Count * 100f / (float)m_Required : 100f;
+    m_Progress = m_Required > 0 ? m_Count * 100f / m_Required : 100f;
     Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref m_Task, ref m_Progress);
   }
 }

@@ -31,7 +31,7 @@ public class TaskOpenandCloseStore : Task {
       return;
     m_TimesOpenedSoFar++;
     // Zero required means done on the first opening.
-    m_Progress = m_TimesToOpen > 0 ? (float)m_TimesOpenedSoFar * 100f / (float)m_TimesToOpen : 100f;
+    m_Progress = m_TimesToOpen > 0 ? m_TimesOpenedSoFar * 100f / m_TimesToOpen : 100f;
     Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref m_Task, ref m_Progress);
   }
 }

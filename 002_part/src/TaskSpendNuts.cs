@@ -40,7 +40,7 @@ public class TaskSpendNuts : Task {
     {
       m_NutsSpentSoFar = m_NutsToSpend;
     }
-    m_Progress = m_NutsToSpend > 0 ? (float)m_NutsSpentSoFar * 100f / (float)m_NutsToSpend : 100f;
+    m_Progress = m_NutsToSpend > 0 ? m_NutsSpentSoFar * 100f / m_NutsToSpend : 100f;
     Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref m_Task, ref m_Progress);
   }
 }

@@ -33,7 +33,7 @@ public class TaskUseMagnet : Task {
     GoalCountUpdate();
     m_Count++;
     // Zero required means done on first use.
-    m_Progress = m_Required > 0 ? (float)m_Count * 100f / (float)m_Required : 100f;
+    m_Progress = m_Required > 0 ? m_Count * 100f / m_Required : 100f;
     Messenger<int, float>.BroadcastToAllListeners("TaskUpdate", ref m_Task, ref m_Progress);
   }
 }
