@@ -25,7 +25,7 @@ public static class QuavaVoAPIUtilities
 		{
 			// Alpha is in 0-255 units and is clamped before conversion, so 300 becomes 255 and -5
 			// becomes 0.
-			Alpha = Mathf.Clamp(Alpha, 0, 255);
+			Alpha = Mathf.Clamp(Alpha, Constants.s_MinRGBA, Constants.s_MaxRGBA);
 
 			SpriteRoot[] Sprites = Control.GetComponentsInChildren<SpriteRoot>();
 			foreach (SpriteRoot Sprite in Sprites)
@@ -71,9 +71,9 @@ public static class QuavaVoAPIUtilities
 
 			// set alpha to match sprites
 			if (DoHide)
-				SetControlAlpha(Control, 0);
+				SetControlAlpha(Control, Constants.s_MinRGBA);
 			else
-				SetControlAlpha(Control, 255);
+				SetControlAlpha(Control, Constants.s_MaxRGBA);
 		}
 	}
 

@@ -56,7 +56,7 @@ public class RandomRotation : MonoBehaviour
 			break;
 		}
 		this._angularVelocity = UnityEngine.Random.Range(this._AngularVelocityMin, this._AngularVelocityMax);
-		this._transform.Rotate(this._randomAxis, UnityEngine.Random.Range(0f, 360f));
+		this._transform.Rotate(this._randomAxis, UnityEngine.Random.Range(0f, Constants.s_DegreesInCircle));
 		// Roughly half of instances spin the other way: a draw below 500 out of 0..999 negates the
 		// speed.
 		if (this._RandomizeSpinDirection && UnityEngine.Random.Range(0, 1000) < 500)
@@ -70,7 +70,7 @@ public class RandomRotation : MonoBehaviour
 		Messenger<bool>.AddListener(base.gameObject, "PauseWorld", new Callback<bool>(this.OnPauseWorld));
 		// The threshold is the smallest positive float, so the coroutine is skipped only for a
 		// speed of exactly zero.
-		if (Mathf.Abs(this._angularVelocity) > 1.401298E-45f)
+		if (Mathf.Abs(this._angularVelocity) > float.Epsilon)
 		{
 			base.StartCoroutine(this.UpdateRotation());
 		}

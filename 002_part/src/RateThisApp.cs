@@ -71,15 +71,15 @@ public class RateThisApp : MonoBehaviour
 		// every resume.
 		EtceteraAndroidManager.alertButtonClickedEvent -= new EtceteraAndroidManager.EtceteraAndroidStringDelegate(this.OnRateApp);
 		EtceteraAndroidManager.alertButtonClickedEvent += new EtceteraAndroidManager.EtceteraAndroidStringDelegate(this.OnRateApp);
-		if (!PlayerPrefs.HasKey("RateThisInstallTime"))
+		if (!PlayerPrefs.HasKey(c_RateThisInstallTime))
 		{
-			PlayerPrefs.SetString("RateThisInstallTime", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
+			PlayerPrefs.SetString(c_RateThisInstallTime, DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
 			PlayerPrefs.Save();
 		}
 		// The install time is saved and parsed in the invariant culture's format, so a change of
 		// the device's language or region reads it the same.
-		DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("RateThisInstallTime", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
-		this.m_CurrentLaunchCounter = PlayerPrefs.GetInt("CurrentLaunchCounter", 0);
+		DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString(c_RateThisInstallTime, DateTime.UtcNow.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
+		this.m_CurrentLaunchCounter = PlayerPrefs.GetInt(c_RateThisLaunchCounter, 0);
 		if (this.m_AutoPopupOnLaunchCounter)
 		{
 			this.m_CurrentLaunchCounter++;
@@ -93,9 +93,9 @@ public class RateThisApp : MonoBehaviour
 				TimeSpan timeSpan2 = new TimeSpan(0, 0, 82800);
 				// Moves the stored time to now minus m_TimeBeforePopup plus 82800 s, so the time
 				// condition holds again 82800 s later.
-				PlayerPrefs.SetString("RateThisInstallTime", (DateTime.UtcNow - timeSpan + timeSpan2).ToString(CultureInfo.InvariantCulture));
+				PlayerPrefs.SetString(c_RateThisInstallTime, (DateTime.UtcNow - timeSpan + timeSpan2).ToString(CultureInfo.InvariantCulture));
 			}
-			PlayerPrefs.SetInt("CurrentLaunchCounter", this.m_CurrentLaunchCounter);
+			PlayerPrefs.SetInt(c_RateThisLaunchCounter, this.m_CurrentLaunchCounter);
 			PlayerPrefs.Save();
 			if (flag || this.m_DEBUGForceAlwaysRating)
 			{

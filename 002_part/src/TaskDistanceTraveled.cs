@@ -28,7 +28,7 @@ public class TaskDistanceTraveled : Task
 			float deltaDistance = distance - this.m_LastDistance;
 			this.m_LastDistance = distance;
 			// Only a nonzero change while active is added and reported.
-			if (Mathf.Abs(deltaDistance) > 1.401298E-45f && base.IsActive())
+			if (Mathf.Abs(deltaDistance) > float.Epsilon && base.IsActive())
 			{
 				this.m_DistanceTraveled += deltaDistance;
 				// Distance is capped so progress never goes past 100.
