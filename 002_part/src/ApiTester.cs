@@ -19,9 +19,9 @@ public class ApiTester : MonoBehaviour {
 		if(null != option)
 			Debug.Log("Got Options: " + option.UserValues);
 		
-		float num = QuavaVoAPIModels.UserOption.s_ProgressPurchased;
-		int userId = 0;
-		Messenger<int, int, float>.BroadcastToAllListeners("EndAPI:SetOption", ref iOptionsId, ref userId, ref num);
+		float progress = QuavaVoAPIModels.UserOption.s_ProgressPurchased;
+		int valueIndex = 0;
+		Messenger<int, int, float>.BroadcastToAllListeners("EndAPI:SetOption", ref iOptionsId, ref valueIndex, ref progress);
 		
 		// Reads again after the set, so the two logs show the value before and after.
 		Messenger<int, QuavaVoAPIModels.Option>.BroadcastToAllListeners("EndAPI:GetOption", ref iOptionsId, ref option);

@@ -18,22 +18,22 @@ public class FacebookCheck : MonoBehaviour
 	{
 		if (!SocialNetworkInterface.IsLoggedInToFacebook)
 		{
-			bool success = false;
+			bool showPrompt = false;
 			
 			if (!PlayerPrefs.HasKey(cPrefKey))
-				success = true;
+				showPrompt = true;
 			else
 			{
 				string timeTicks = PlayerPrefs.GetString(cPrefKey);
 				// The key holds DateTime ticks as text. A value that will not parse makes Convert
 				// throw.
-				long test = Convert.ToInt64(timeTicks);
-				TimeSpan span = new TimeSpan (DateTime.Now.Ticks - test);
+				long storedTicks = Convert.ToInt64(timeTicks);
+				TimeSpan span = new TimeSpan (DateTime.Now.Ticks - storedTicks);
 	            if (span.TotalDays > _DaysToCheck)
-					success = true;
+					showPrompt = true;
 			}
 			
-			if (success)
+			if (showPrompt)
 			{
 				_PanelManager.BringIn(_PromptPanel);
 				PlayerPrefs.SetString(cPrefKey, DateTime.Now.Ticks.ToString());

@@ -62,9 +62,9 @@ public class FlameParticle : MonoBehaviour
 		// face the player
 		if (null != _camera)
 		{
-			Vector3 b = _camera.transform.rotation.eulerAngles;
+			Vector3 cameraAngles = _camera.transform.rotation.eulerAngles;
 			// Copies the camera's rotation so the flame faces it.
-			_transform.rotation = Quaternion.Euler(b);
+			_transform.rotation = Quaternion.Euler(cameraAngles);
 		}
 	}
 

@@ -101,7 +101,7 @@ public class GoalListener : MonoBehaviour
 		
 		if (_Percent != null)
 		{
-			string str = string.Empty;
+			string percentText = string.Empty;
 			// Percent shows only for persistent tasks unless non-persistent display is enabled;
 			// zero stays blank unless _DisplayZeroPercent is set. For example, progress 42.9 shows
 			// "42%" because the cast truncates.
@@ -110,12 +110,12 @@ public class GoalListener : MonoBehaviour
 				int prog = ((int)task.progress);
 				if ((prog != 0) ||(_DisplayZeroPercent))
 				{
-					str = prog.ToString()+"%";
+					percentText = prog.ToString()+"%";
 				}
 			}
 			
-			if (_Percent.Text != str)
-				_Percent.Text = str;
+			if (_Percent.Text != percentText)
+				_Percent.Text = percentText;
 		}
 
 		// The icon is rebuilt only when the prefab reference changes, so repeated refreshes keep

@@ -24,11 +24,11 @@ public class GoodiesBackListener : MonoBehaviour
 	        }
 		}
 				
-		GameObject g = GameObject.Find( m_ParentPanelName );
-		if (null != g)
+		GameObject parentPanelObj = GameObject.Find( m_ParentPanelName );
+		if (null != parentPanelObj)
 		{
-			UIPanel t = g.GetComponent<UIPanel>();
-			t.Dismiss();
+			UIPanel parentPanel = parentPanelObj.GetComponent<UIPanel>();
+			parentPanel.Dismiss();
 		}
 	}
 }

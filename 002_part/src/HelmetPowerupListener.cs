@@ -135,10 +135,10 @@ public class	HelmetPowerupListener : MonoBehaviour
 	/// </summary>
 	private	void	CheckHelmetWithOption( int optionID, ref bool HelmetActive )
 	{
-		bool	OwlHelmet			= false;
-		Messenger<int,bool>.BroadcastToAllListeners( "CanPlayerUse", ref optionID, ref OwlHelmet );
+		bool	CanUseOption			= false;
+		Messenger<int,bool>.BroadcastToAllListeners( "CanPlayerUse", ref optionID, ref CanUseOption );
 			
-		if ( OwlHelmet )
+		if ( CanUseOption )
 		{
 			OnCheckHelmet( ref HelmetActive );
 		}

@@ -64,7 +64,7 @@ public class MOTDHandler : MonoBehaviour
 				}
 				_MOTDs = motdList.ToArray();
                 LoadUpdatedMOTDReadStatus();
-                GetUnreadMOTDCount();
+                CountUnreadMOTDs();
                 _fetching = false;
 			}
 
@@ -214,7 +214,7 @@ public class MOTDHandler : MonoBehaviour
         return 0;
     }
 
-    void GetUnreadMOTDCount()
+    void CountUnreadMOTDs()
     {
         _unreadMOTDCount = 0;
         foreach (MOTDComponent m in _MOTDs)

@@ -87,8 +87,8 @@ public class MagicLevelController : MonoBehaviour
 					if( terrainPrefab != null )
 					{
 						Vector3 spawnLocation = new Vector3( 0.0f, pos * _scrollDirection.y, pos * _scrollDirection.z ); // Spawn directly in front of the last
-						GameObject n = GameObjectPoolManager.Instantiate( terrainPrefab.gameObject, spawnLocation, Quaternion.identity );
-						_terrainChunks.Add( n.GetComponent<TerrainChunk>(), n.transform );
+						GameObject spawnedChunk = GameObjectPoolManager.Instantiate( terrainPrefab.gameObject, spawnLocation, Quaternion.identity );
+						_terrainChunks.Add( spawnedChunk.GetComponent<TerrainChunk>(), spawnedChunk.transform );
 						++_terrainChunksSpawned;
 
 						if( _terrainSetOrder.Length > 0 )
@@ -700,8 +700,8 @@ public class MagicLevelController : MonoBehaviour
 				{
 					float spawnLocationMagnitude = largestDistanceToScreenZero + terrainPrefab.GetLength() * 0.5f;
 					Vector3 spawnLocation = new Vector3( 0.0f, spawnLocationMagnitude * _scrollDirection.y, spawnLocationMagnitude * _scrollDirection.z ); // Spawn directly in front of the last
-					GameObject n = GameObjectPoolManager.Instantiate( terrainPrefab.gameObject, spawnLocation, Quaternion.identity );
-					_terrainChunks.Add( n.GetComponent<TerrainChunk>(), n.transform );
+					GameObject spawnedChunk = GameObjectPoolManager.Instantiate( terrainPrefab.gameObject, spawnLocation, Quaternion.identity );
+					_terrainChunks.Add( spawnedChunk.GetComponent<TerrainChunk>(), spawnedChunk.transform );
 					++_terrainChunksSpawned;
 
 					if( _terrainSetOrder.Length > 0 )

@@ -346,10 +346,10 @@ public class MobclixManager : MonoBehaviour {
 
 		m_ScreenDensity = MobclixAndroid.getScreenDensity();
 		
-		float screeSpaceWidth = m_ScreenDensity * m_AdWidth;
+		float screenSpaceWidth = m_ScreenDensity * m_AdWidth;
 		float screenSpaceHeight = m_ScreenDensity * m_AdHeight;
 
-		m_AdPositionX = horzMid - (int)(screeSpaceWidth * 0.5f);
+		m_AdPositionX = horzMid - (int)(screenSpaceWidth * 0.5f);
 		m_AdPositionY = vertMid - (int)(screenSpaceHeight * 0.5f);
 	}
 	

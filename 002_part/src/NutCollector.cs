@@ -51,10 +51,10 @@ public class NutCollector : MonoBehaviour
 	/// <summary>
 	/// Called when [get nuts grabbed].
 	/// </summary>
-	/// <param name="num">The num.</param>
-	private void OnGetNutsGrabbed(ref int num)
+	/// <param name="nutsGrabbed">The nuts grabbed.</param>
+	private void OnGetNutsGrabbed(ref int nutsGrabbed)
 	{
-		num = _numNuts;
+		nutsGrabbed = _numNuts;
 	}
 	
 	/// <summary>

@@ -107,12 +107,12 @@ public class NutCollider : MonoBehaviour
 				BasicEffect.PlayEffect(gameObject, m_EffectPickUp);
 			}
 
-			GameObject obj = gameObject;
-			obj.SetActiveRecursively(false);
+			GameObject thisObject = gameObject;
+			thisObject.SetActiveRecursively(false);
 			// Deactivating the object also stops the pull coroutine. The flag ends its loop in
 			// case the object is reused.
 			magnetActive = false;
-			Messenger<GameObject>.BroadcastToAllListeners("RemoveLevelObject", ref obj);
+			Messenger<GameObject>.BroadcastToAllListeners("RemoveLevelObject", ref thisObject);
 		}
 	}
 	

@@ -27,7 +27,7 @@ public class OwlController : MonoBehaviour {
 	public BasicEffect _owlEffectOnCharge;
 	
 	private float _owlTimeSinceInitialSpawn;
-	private float _owlSpawnTime;
+	private float _owlTimeUntilNextState;
 	
 	public int _horzAxis = 0; // owl should be moving along the x axis for both vertical and horizontal levels.
 	private float _owlSpawnY;
@@ -73,7 +73,7 @@ public class OwlController : MonoBehaviour {
 		_owlState = OwlState.APPEAR;
 		// One timer is reused: it first counts the time to charge, then the time from charge to
 		// dash.
-		_owlSpawnTime = _owlTimeToCharge;
+		_owlTimeUntilNextState = _owlTimeToCharge;
 		_transform.parent = null; // imperative that the owl knows of 0,0,0 as its starting point to track the player, and thus the traversal of THIS object ust have no position
 	}
 	
@@ -104,10 +104,10 @@ public class OwlController : MonoBehaviour {
 		
 		if (_owlState != OwlController.OwlState.DASH)
 		{
-			_owlSpawnTime -= Time.fixedDeltaTime;
+			_owlTimeUntilNextState -= Time.fixedDeltaTime;
 			// Fires once the timer reaches zero. With a 0.02s fixed step, 2.5s takes 125 steps to
 			// charge and 0.7s takes 35 more to dash. Overshoot is not carried over.
-			if ( _owlSpawnTime < float.Epsilon)
+			if ( _owlTimeUntilNextState < float.Epsilon)
 			{
 				if (_owlState == OwlState.APPEAR)
 				{
@@ -160,7 +160,7 @@ public class OwlController : MonoBehaviour {
 			BasicEffect.PlayEffect(gameObject, _owlEffectOnHeadShake);
 		}
 		
-		_owlSpawnTime = nextTime;
+		_owlTimeUntilNextState = nextTime;
 	}
 	
 

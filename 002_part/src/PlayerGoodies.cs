@@ -236,9 +236,9 @@ public class PlayerGoodies : MonoBehaviour
 				int Key = info.GetInt32("Dic"+Index.ToString());
 				int Value = 0;
 				try { Value = info.GetInt32("DicV"+Index.ToString()); } catch(System.Exception) {}
-				int Count2 = 0;
-				try { Count2 = info.GetInt32("DicC"+Index.ToString()); } catch(System.Exception) {}
-	             m_Options.Add(Key, new CurrentOption(Value, Count2));
+				int CurrentCount = 0;
+				try { CurrentCount = info.GetInt32("DicC"+Index.ToString()); } catch(System.Exception) {}
+	             m_Options.Add(Key, new CurrentOption(Value, CurrentCount));
 			}
 			string DeviceID = string.Empty;
 			

@@ -120,11 +120,11 @@ public class PlayerHitListener : MonoBehaviour
 		// delay stays at 2 seconds. A clip that is found sets the delay to its own length.
 		if (null != _animation && animation != null && animation.Length > 0)
 		{
-			AnimationState animTreeCrash = _animation[animation];
-			if (null != animTreeCrash)
+			AnimationState animCrash = _animation[animation];
+			if (null != animCrash)
 			{
-				delayGameOver = animTreeCrash.length;
-				_animation.Play(animTreeCrash.name);
+				delayGameOver = animCrash.length;
+				_animation.Play(animCrash.name);
 				hidePlayer = false;
 			}
 		}

@@ -44,10 +44,10 @@ public class PlayerOptionParser
 		}
 
 		Dictionary<int, Option> Options = new Dictionary<int, Option>();
-		XMLNodeList List = Root.GetNodeList("ArrayOfOption>0>option");
-		for (int i = 0; null != List && i < List.Count; ++i)
+		XMLNodeList OptionNodes = Root.GetNodeList("ArrayOfOption>0>option");
+		for (int i = 0; null != OptionNodes && i < OptionNodes.Count; ++i)
 		{
-			XMLNode Node = (XMLNode)List[i];
+			XMLNode Node = (XMLNode)OptionNodes[i];
 			Option Opt = new Option();
 			Opt.OptionID = ReadInt(Node, "id", Strict);
 			Opt.Title = Node.GetValue("title>0>_text");

@@ -78,26 +78,26 @@ public class RateThisApp : MonoBehaviour
 		}
 		// The install time is saved and parsed in the invariant culture's format, so a change of
 		// the device's language or region reads it the same.
-		DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString(c_RateThisInstallTime, DateTime.UtcNow.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
+		DateTime installTime = DateTime.Parse(PlayerPrefs.GetString(c_RateThisInstallTime, DateTime.UtcNow.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		this.m_CurrentLaunchCounter = PlayerPrefs.GetInt(c_RateThisLaunchCounter, 0);
 		if (this.m_AutoPopupOnLaunchCounter)
 		{
 			this.m_CurrentLaunchCounter++;
-			TimeSpan timeSpan = new TimeSpan(0, 0, this.m_TimeBeforePopup);
-			bool flag = this.m_CurrentLaunchCounter >= this.m_LaunchesBeforePopup && DateTime.UtcNow - dateTime >= timeSpan;
-			if (flag)
+			TimeSpan timeBeforePopup = new TimeSpan(0, 0, this.m_TimeBeforePopup);
+			bool popupDue = this.m_CurrentLaunchCounter >= this.m_LaunchesBeforePopup && DateTime.UtcNow - installTime >= timeBeforePopup;
+			if (popupDue)
 			{
 				// Example with defaults 15 and 5: the counter resets to 9, so the next prompt
 				// comes after 6 more launches.
 				this.m_CurrentLaunchCounter = this.m_LaunchesBeforePopup - 1 - this.m_LaunchesThereafter;
-				TimeSpan timeSpan2 = new TimeSpan(0, 0, 82800);
+				TimeSpan timeBeforeNextPopup = new TimeSpan(0, 0, 82800);
 				// Moves the stored time to now minus m_TimeBeforePopup plus 82800 s, so the time
 				// condition holds again 82800 s later.
-				PlayerPrefs.SetString(c_RateThisInstallTime, (DateTime.UtcNow - timeSpan + timeSpan2).ToString(CultureInfo.InvariantCulture));
+				PlayerPrefs.SetString(c_RateThisInstallTime, (DateTime.UtcNow - timeBeforePopup + timeBeforeNextPopup).ToString(CultureInfo.InvariantCulture));
 			}
 			PlayerPrefs.SetInt(c_RateThisLaunchCounter, this.m_CurrentLaunchCounter);
 			PlayerPrefs.Save();
-			if (flag || this.m_DEBUGForceAlwaysRating)
+			if (popupDue || this.m_DEBUGForceAlwaysRating)
 			{
 				this.OnPopupRateThisApp();
 			}
@@ -132,8 +132,8 @@ public class RateThisApp : MonoBehaviour
 		{
 			// The prompt is skipped once the player has rated at or above m_RatingVersion, so
 			// raising the version asks again.
-			bool flag = PlayerPrefs.GetInt("RatedApp", 0) >= this.m_RatingVersion;
-			if (!flag)
+			bool alreadyRated = PlayerPrefs.GetInt("RatedApp", 0) >= this.m_RatingVersion;
+			if (!alreadyRated)
 			{
 				EtceteraAndroid.showAlert(this.m_MessageTitle, this.m_Message, "Rate Now!", "Later");
 			}

@@ -88,11 +88,11 @@ public class StoreItemListGenerator : MonoBehaviour
 		this._scrollList.ClearList(true);
 		this._scrollList.clipWhenMoving = true;
 		this._scrollList.CalcClippingRect();
-		Dictionary<int, PlayerOptionParser.Option> dictionary = null;
-		Messenger<Dictionary<int, PlayerOptionParser.Option>>.BroadcastToAllListeners("GetAllOptions", ref dictionary);
-		if (dictionary != null)
+		Dictionary<int, PlayerOptionParser.Option> allOptions = null;
+		Messenger<Dictionary<int, PlayerOptionParser.Option>>.BroadcastToAllListeners("GetAllOptions", ref allOptions);
+		if (allOptions != null)
 		{
-			if (dictionary.Count > 0)
+			if (allOptions.Count > 0)
 			{
 				// Stays false when the options come back empty, so the next OnEnable tries to
 				// build the list again.
@@ -103,7 +103,7 @@ public class StoreItemListGenerator : MonoBehaviour
 				PlayerOptionParser.Option option;
 				// An icon with no matching option is logged and skipped; an option that is
 				// unavailable is skipped silently.
-				if (dictionary.TryGetValue(this._icons[i].optionID, out option))
+				if (allOptions.TryGetValue(this._icons[i].optionID, out option))
 				{
 					if (option.Available)
 					{
@@ -121,49 +121,49 @@ public class StoreItemListGenerator : MonoBehaviour
 
 	private void CreateNewItem(int optionID, string title, string description, int costMoney, int costNuts)
 	{
-		IUIListObject iUIListObject = this._scrollList.CreateItem(this._listEntryPrefab);
+		IUIListObject listEntry = this._scrollList.CreateItem(this._listEntryPrefab);
 		StoreItemListGenerator.Item item = new StoreItemListGenerator.Item();
 		item.index = this._itemCount;
 		item.optionID = optionID;
-		item.iconHolder = GameObjectHelpers.GetComponentInSpecificChild<Transform>(iUIListObject.gameObject, this._prefabItemIconHolder);
-		item.goody = iUIListObject.gameObject.GetComponent<GoodiesItem>();
+		item.iconHolder = GameObjectHelpers.GetComponentInSpecificChild<Transform>(listEntry.gameObject, this._prefabItemIconHolder);
+		item.goody = listEntry.gameObject.GetComponent<GoodiesItem>();
 		item.icon = null;
-		bool flag = false;
+		bool iconAdded = false;
 		if (null != item.goody)
 		{
 			item.goody.m_OptionID = optionID;
 		}
 		if (null != item.iconHolder)
 		{
-			GameObject gameObject = null;
+			GameObject iconPrefab = null;
 			for (int i = 0; i < this._icons.Length; i++)
 			{
 				if (this._icons[i].optionID == optionID)
 				{
-					gameObject = this._icons[i].prefab;
+					iconPrefab = this._icons[i].prefab;
 					break;
 				}
 			}
-			if (null != gameObject)
+			if (null != iconPrefab)
 			{
-				item.icon = (UnityEngine.Object.Instantiate(gameObject, item.iconHolder.position, item.iconHolder.rotation) as GameObject);
+				item.icon = (UnityEngine.Object.Instantiate(iconPrefab, item.iconHolder.position, item.iconHolder.rotation) as GameObject);
 				item.icon.transform.parent = item.iconHolder;
-				flag = true;
+				iconAdded = true;
 			}
 		}
 		// The container rescans only when an icon was added, so that the new child renderers get
 		// clipped with the list.
-		if (flag)
+		if (iconAdded)
 		{
-			UIListItemContainer component = iUIListObject.gameObject.GetComponent<UIListItemContainer>();
-			if (null != component)
+			UIListItemContainer container = listEntry.gameObject.GetComponent<UIListItemContainer>();
+			if (null != container)
 			{
-				component.ScanChildren();
+				container.ScanChildren();
 			}
 		}
 		// Add throws on a duplicate key, which cannot happen here because each entry is a newly
 		// created list object.
-		this._items.Add(iUIListObject, item);
+		this._items.Add(listEntry, item);
 		this._itemCount++;
 	}
 }

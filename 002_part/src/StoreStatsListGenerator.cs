@@ -84,11 +84,11 @@ public class StoreStatsListGenerator : MonoBehaviour
 
 	private void CreateNewStat(string title, string description)
 	{
-		IUIListObject iUIListObject = this._scrollList.CreateItem(this._listEntryPrefab);
+		IUIListObject listEntry = this._scrollList.CreateItem(this._listEntryPrefab);
 		StoreStatsListGenerator.Stat stat = new StoreStatsListGenerator.Stat();
 		stat.index = this._statCount;
-		stat.title = GameObjectHelpers.GetComponentInSpecificChild<SpriteText>(iUIListObject.gameObject, this._prefabItemTitle);
-		stat.description = GameObjectHelpers.GetComponentInSpecificChild<SpriteText>(iUIListObject.gameObject, this._prefabItemDescription);
+		stat.title = GameObjectHelpers.GetComponentInSpecificChild<SpriteText>(listEntry.gameObject, this._prefabItemTitle);
+		stat.description = GameObjectHelpers.GetComponentInSpecificChild<SpriteText>(listEntry.gameObject, this._prefabItemDescription);
 		if (null != stat.title)
 		{
 			stat.title.Text = title;

@@ -22,10 +22,10 @@ public class TaskSpendNuts : Task {
     Messenger<int>.RemoveListener(gameObject, "AddNuts", OnSpentNuts);
   }
   
-  private void OnSpentNuts(ref int NutsSpent)
+  private void OnSpentNuts(ref int NutsAdded)
   {
     // Gains and zero amounts are ignored; only spending counts.
-    if (NutsSpent >= 0)
+    if (NutsAdded >= 0)
       return;
       
     if (m_NutsSpentSoFar >= m_NutsToSpend)
@@ -35,7 +35,7 @@ public class TaskSpendNuts : Task {
       return;
       
     // Subtracting the negative amount adds, e.g. -3 raises the total by 3, capped at the target.
-    m_NutsSpentSoFar-=NutsSpent;
+    m_NutsSpentSoFar-=NutsAdded;
     if (m_NutsSpentSoFar > m_NutsToSpend)
     {
       m_NutsSpentSoFar = m_NutsToSpend;

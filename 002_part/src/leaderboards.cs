@@ -87,11 +87,11 @@ public class Leaderboards : MonoBehaviour
 					hasMe = true;
 					
 					me = _scoreList.CreateItem(_scorePrefab.gameObject);
-					LeaderboardDisplay scoreObj2 = me.gameObject.GetComponent<LeaderboardDisplay>();
+					LeaderboardDisplay myScoreObj = me.gameObject.GetComponent<LeaderboardDisplay>();
 					
-					scoreObj2._Name.Text = "Me";
-					scoreObj2._Description.Text = myVal.ToString("N1");
-					UpdateIcon(scoreObj2._IconObject, null, PlayerSelection.GetSelectedPlayerOptionID());
+					myScoreObj._Name.Text = "Me";
+					myScoreObj._Description.Text = myVal.ToString("N1");
+					UpdateIcon(myScoreObj._IconObject, null, PlayerSelection.GetSelectedPlayerOptionID());
 				}
 				
 				IUIListObject newScore = _scoreList.CreateItem(_scorePrefab.gameObject);
@@ -115,11 +115,11 @@ public class Leaderboards : MonoBehaviour
 			{
 				Debug.Log("Updating missing score to " + myVal + " LID:" + lid + " Oldval:" + myOldScore);
 				
-				int l = lid;
-				float m = myVal;
-				string n = SocialNetworkInterface.Facebook_GetAuth();
-				string o = string.Empty;
-				Messenger<int, float, string, string>.BroadcastToAllListeners("EndAPI:ReportScore", ref l, ref m, ref o, ref n);
+				int leaderboardID = lid;
+				float score = myVal;
+				string facebookAuth = SocialNetworkInterface.Facebook_GetAuth();
+				string data = string.Empty;
+				Messenger<int, float, string, string>.BroadcastToAllListeners("EndAPI:ReportScore", ref leaderboardID, ref score, ref data, ref facebookAuth);
 			}
 		}
 		
