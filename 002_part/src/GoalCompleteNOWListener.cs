@@ -81,8 +81,8 @@ public class GoalCompleteNOWListener : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each call brings in the panel and schedules a separate auto-dismiss. Goals that arrive
-	/// quickly one after another leave several dismissals pending.
+	/// Each call brings in the panel and schedules its auto-dismiss. Goals that arrive quickly
+	/// one after another leave only the last goal's dismissal pending.
 	/// </summary>
 	void OnGoalComplete(ref int id, ref int scoreBeforeComplete, ref int scoreAfterComplete)
 	{
