@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The backend client, the leaderboard, the news and the player's choice: jobs 12 to 15.
+/// The backend client, the leaderboard, the news and the player's choice.
 /// </summary>
 public class BackendTests : Play
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Sound, menus and the power-up effects: jobs 7, 19, 20 and 21.
+/// Sound, menus and the power-up effects.
 /// </summary>
 public class MenuTests : Play
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Social, ads and install tracking, and the rating prompt: jobs 16 to 18.
+/// Social, ads and install tracking, and the rating prompt.
 /// </summary>
 public class PlatformTests : Play
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game scene and a run: jobs 2 to 9.
+/// The game scene and a run.
 /// </summary>
 public class RunTests : Play
 {

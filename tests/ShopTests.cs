@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop and the player's balance: jobs 10 and 11.
+/// The shop and the player's balance.
 /// </summary>
 public class ShopTests : Play
 {
